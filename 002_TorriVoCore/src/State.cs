@@ -362,6 +362,44 @@ namespace TorriVo.Core
         readonly Dictionary<int, Verb> _verbsById;
         readonly Dictionary<string, Verb> _verbsBySpanishName;
 
+        public State(IDatabaseService databaseService)
+        {
+            _databaseService = databaseService;
+            _storeReview = Plugin.StoreReview.CrossStoreReview.Current;
+            _messenger = new Lazy<IMvxMessenger>(() => MvvmCross.Mvx.IoCProvider.CanResolve<IMvxMessenger>() ? MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>() : null);
+            // Indicative simple tenses, the present perfect, the present subjunctive and the
+            // affirmative imperative come free; the rest of the paradigms are Pro.
+            _freeParadigms = new HashSet<string>
+            {
+                "indicative.present", "indicative.preterite", "indicative.imperfect", "indicative.conditional",
+                "indicative.future", "indicative.present.perfect", "subjunctive.present", "imperative.affirmative"
+            };
+            _paradigmsEnabledByDefault = new HashSet<string>
+            {
+                "indicative.present", "indicative.preterite", "indicative.imperfect", "indicative.future", "subjunctive.present"
+            };
+
+            _allVerbs = _databaseService.SelectVerbs();
+            _verbsById = _allVerbs.ToDictionary(verb => verb.Id);
+            _verbsBySpanishName = _allVerbs.ToDictionary(verb => verb.Spanish);
+            _disabledVerbsIds = _databaseService.SelectDisabledVerbIds();
+            _verbFormsHealth = _databaseService.SelectVerbFormsHealth();
+
+            // Pro only when the stored hash is this device's, as SaveProPurchase writes it.
+            IsProVersion = Preferences.Get(nameof(IsProVersion), string.Empty) == GetDeviceId();
+
+            MigrateDisabledVerbs();
+
+            foreach (var irregularity in _databaseService.SelectIrregularities())
+            {
+                if (_verbsById.TryGetValue(irregularity.VerbId, out var verb))
+                    verb.Irregularity = irregularity;
+            }
+            UpdateVerbTranslations();
+
+            Queues = new Queues(this);
+        }
+
         public void EnableEnding(EndingType ending, bool enable)
         {
             if (enable)

@@ -25,4 +25,16 @@ namespace TorriVo.Core.ViewModels
 		public Action FirstCallback { get; set; }
 		public Action SecondCallback { get; set; }
 	}
+
+	/// <summary>
+	/// Data for a yes/no question; Callback gets true for yes.
+	/// </summary>
+	public class YesNoDialogPayload
+	{
+		public string Title { get; set; }
+		public string Description { get; set; }
+		public string YesBtnTitle { get; set; }
+		public string NoBtnTitle { get; set; }
+		public Action<bool> Callback { get; set; }
+	}
 }
