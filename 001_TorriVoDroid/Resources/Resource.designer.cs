@@ -1,0 +1,6 @@
+namespace TorriVo.Droid
+{
+    public partial class Resource
+    {
+    }
+}
