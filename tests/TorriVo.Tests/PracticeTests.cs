@@ -1,5 +1,6 @@
 using MvvmCross.ViewModels;
 using TorriVo.Core;
+using TorriVo.Core.Models;
 using TorriVo.Core.ViewModels;
 using Xunit;
 
@@ -30,6 +31,143 @@ namespace TorriVo.Tests
             Assert.Equal(answer, record.VerbForm);
             Assert.Equal(VerbFormHealth.kDefault + 1u, record.NewHealth);
             Assert.NotEqual(formId, app.State.Queues.CurrentVerbFormId);
+        }
+
+        [Fact]
+        public void VerbFormIdsRoundTripForEveryParadigmAndPronoun()
+        {
+            foreach (var paradigm in Paradigm.ValidParadigms())
+            {
+                foreach (var pronoun in Enum.GetValues<PronounType>())
+                {
+                    var id = Conjugation.ResolveId(17, paradigm, pronoun);
+                    var (verbId, mood, tense, isPerfect, pronounType) = Conjugation.PropertiesFromId(id);
+                    Assert.Equal((17, pronoun), (verbId, pronounType));
+                    Assert.Same(paradigm, Paradigm.Get(mood, tense, isPerfect));
+                }
+            }
+        }
+
+        [Fact]
+        public void QueueServesOnlyFormsTheSettingsAllow()
+        {
+            var app = new CoreApp();
+            var state = app.State;
+            state.UseVoseo = false;
+            state.EnableParadigm(Paradigm.Get(MoodType.Imperative, TenseType.Present, false), true);
+            // A pro paradigm stays out while the app is free, even when enabled.
+            state.EnableParadigm(Paradigm.Get(MoodType.Subjunctive, TenseType.Imperfect, false), true);
+            state.PracticeRangeEnd = 100;
+            state.EnableVerb(state.VerbForId(1), false);
+            state.EnableEnding(EndingType.Ir, false);
+            state.ExcludeVerbForm(Conjugation.ResolveId(2, Paradigm.Get(MoodType.Indicative, TenseType.Present, false), PronounType.Yo), true);
+            state.Queues.RebuildPractice();
+
+            var served = new HashSet<int>();
+            while (state.Queues.PrepareNextVerb(true) && served.Add(state.Queues.CurrentVerbFormId))
+            {
+                state.ModifyVerbFormHealth(state.Queues.CurrentVerbFormId, false);
+            }
+
+            Assert.NotEmpty(served);
+            foreach (var id in served)
+            {
+                var (verbId, mood, tense, isPerfect, pronoun) = Conjugation.PropertiesFromId(id);
+                var verb = state.VerbForId(verbId);
+                Assert.True(verb.Rank <= 100 && verbId != 1 && verb.Ending != EndingType.Ir);
+                Assert.NotEqual(PronounType.Vosotros, pronoun);
+                Assert.False(mood == MoodType.Imperative && pronoun == PronounType.Yo);
+                Assert.False(mood == MoodType.Subjunctive && tense == TenseType.Imperfect);
+            }
+            Assert.Contains(served, id => Conjugation.PropertiesFromId(id).mood == MoodType.Imperative);
+            Assert.DoesNotContain(Conjugation.ResolveId(2, Paradigm.Get(MoodType.Indicative, TenseType.Present, false), PronounType.Yo), served);
+        }
+
+        [Fact]
+        public void WeakestDueFormComesFirstAndCooldownFollowsWhenNothingIsDue()
+        {
+            var app = new CoreApp();
+            var state = app.State;
+            state.DisableAllVerbs();
+            state.EnableVerb(state.VerbForId(6), true);
+            state.Queues.RebuildPractice();
+
+            // Every form answered correctly once waits 54 hours, so nothing is due any more.
+            while (state.Queues.PrepareNextVerb(true) && !state.Queues.UsingCooldownForms)
+            {
+                state.ModifyVerbFormHealth(state.Queues.CurrentVerbFormId, false);
+            }
+            Assert.True(state.Queues.UsingCooldownForms);
+
+            // A form answered wrongly twice reaches health 7, which is due at once.
+            var weak = Conjugation.ResolveId(6, Paradigm.Get(MoodType.Indicative, TenseType.Future, false), PronounType.Tu);
+            state.ModifyVerbFormHealth(weak, true);
+            state.ModifyVerbFormHealth(weak, true);
+            state.ModifyVerbFormHealth(weak, true);
+            Assert.True(state.Queues.PrepareNextVerb(true));
+            Assert.False(state.Queues.UsingCooldownForms);
+            Assert.Equal(weak, state.Queues.CurrentVerbFormId);
+        }
+
+        [Fact]
+        public void TypedAnswerLettersAreColouredByPosition()
+        {
+            var app = new CoreApp();
+            app.State.UseTypingToAnswer = true;
+            var practice = app.Create<PracticeViewModel>();
+            practice.ViewAppearing();
+            var answer = practice.HiddenAnswer;
+
+            Assert.Null(practice.ColorsForTypedAnswer(answer + " "));
+            Assert.All(practice.ColorsForTypedAnswer(answer.ToUpper()), color => Assert.Equal(TypedAnswerColor.Green, color));
+            var wrong = practice.ColorsForTypedAnswer(answer.Substring(0, answer.Length - 1) + "qx");
+            Assert.Equal(TypedAnswerColor.Red, wrong[answer.Length - 1]);
+            Assert.Equal(TypedAnswerColor.Red, wrong[answer.Length]);
+            Assert.Equal(TypedAnswerColor.Normal, wrong[0]);
+            Assert.Equal(answer, practice.GetTypingHint(answer.Substring(0, answer.Length - 1) + "q"));
+        }
+
+        [Fact]
+        public void AccentOnlyDifferenceIsYellow()
+        {
+            var app = new CoreApp();
+            app.State.UseTypingToAnswer = true;
+            // hablar, preterite, él: "habló".
+            app.State.DisableAllVerbs();
+            app.State.EnableVerb(app.State.VerbForId(6), true);
+            var practice = app.Create<PracticeViewModel>();
+            practice.ViewAppearing();
+            while (!practice.HiddenAnswer.Contains('ó'))
+            {
+                practice.RateTypedAnswer();
+            }
+            var typed = practice.HiddenAnswer.Replace('ó', 'o');
+
+            var colors = practice.ColorsForTypedAnswer(typed);
+
+            Assert.Equal(TypedAnswerColor.Yellow, colors[typed.IndexOf('o', practice.HiddenAnswer.IndexOf('ó'))]);
+            Assert.True(practice.TypedAnswerIsCorrect(typed));
+        }
+
+        [Fact]
+        public void NoVerbsAlertGivesTheReasonsAndOkGoesToSettings()
+        {
+            var app = new CoreApp();
+            app.State.DisableAllVerbs();
+            app.State.PracticeRangeEnd = 300;
+            app.State.EnableEnding(EndingType.Ar, false);
+            var practice = app.Create<PracticeViewModel>();
+            OkAlertPayload alert = null;
+            practice.AlertInteraction.Requested += (sender, args) => alert = args.Value;
+
+            practice.ViewAppearing();
+
+            Assert.Equal("—", practice.VerbName);
+            Assert.Contains("1 to 300", alert.Description);
+            Assert.Contains(app.State.DisabledVerbCount().ToString(), alert.Description);
+            Assert.Equal(3, alert.Description.Split('•').Length - 1);
+            alert.Callback();
+            Assert.Equal(typeof(SettingsViewModel), Assert.IsType<ActivateTabHint>(Assert.Single(app.Hints)).ViewModelType);
         }
     }
 }
