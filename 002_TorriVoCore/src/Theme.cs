@@ -79,9 +79,11 @@ namespace TorriVo.Core
         public Color FooterHeaderBackground => IsDark ? Color.Black : Color.FromArgb(242, 242, 247);
         public Color Text => IsDark ? Color.White : Color.Black;
         public Color TableText => IsDark ? Color.FromArgb(235, 235, 245) : Color.FromArgb(28, 28, 30);
+        public Color TertiaryText => IsDark ? Color.FromArgb(99, 99, 102) : Color.FromArgb(174, 174, 178);
         public Color SecondaryText => IsDark ? Color.FromArgb(152, 152, 159) : Color.FromArgb(138, 138, 142);
         public Color Active => IsDark ? Color.FromArgb(255, 159, 10) : Color.FromArgb(230, 126, 34);
         public Color Inactive => IsDark ? Color.FromArgb(99, 99, 102) : Color.FromArgb(174, 174, 178);
+        public Color Disabled => IsDark ? Color.FromArgb(72, 72, 74) : Color.FromArgb(199, 199, 204);
         public Color TextOnActiveBackground => Color.White;
 
         public Color Present => IsDark ? Color.FromArgb(32, 90, 60) : Color.FromArgb(200, 240, 215);
