@@ -50,12 +50,12 @@ namespace TorriVo.Droid
             var buttonView = _view.FindViewById<ImageView>(Resource.Id.button);
             // Taller screens give the coloured band a larger share of height: 25%, 32% or 38%. On
             // Long screens the button shrinks to 90% to keep room.
-            if (Aspect(MainDisplayInfo) == AspectType.Short)
+            if (MainDisplayInfo.Aspect() == AspectType.Short)
             {
                 _coloredBackground.SetHeightPercent(0.25f);
                 buttonView.SetHeightPercent(1);
             }
-            else if (Aspect(MainDisplayInfo) == AspectType.Medium)
+            else if (MainDisplayInfo.Aspect() == AspectType.Medium)
             {
                 _coloredBackground.SetHeightPercent(0.32f);
                 buttonView.SetHeightPercent(1);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Threading.Tasks;
 using Android.App;
@@ -84,6 +85,10 @@ namespace TorriVo.Droid
             menu.FindItem(Resource.Id.pro).SetTitle(Tools.GetText("ProViewModel", "tab.name"));
             menu.FindItem(Resource.Id.verbs).SetTitle(Tools.GetText("VerbsViewModel", "tab.name"));
             menu.FindItem(Resource.Id.settings).SetTitle(Tools.GetText("SettingsViewModel", "tab.name"));
+
+            // Selecting a tab shows its screen: the menu holds the tabs in the view model's order.
+            _bottomNavigation.ItemSelected += (sender, e) => ViewModel.NavigationService.Navigate(
+                ViewModel.Tabs[Enumerable.Range(0, menu.Size()).First(index => menu.GetItem(index).ItemId == e.Item.ItemId)]);
 
             UpdateStyle();
 

@@ -108,7 +108,7 @@ namespace TorriVo.Core
 
     public static class Dlog
     {
-        public static void Info(string message) => Write("I", message);
+        public static void Info(object message) => Write("I", message?.ToString());
 
         public static void Warning(string message) => Write("W", message);
 
