@@ -38,8 +38,8 @@ namespace TorriVo.Droid
             Adapter = new HistoryRecyclerViewAdapter(ViewModel);
             RecyclerView.SetAdapter(Adapter);
 
-            // The label is added to the root layout only once; later starts reuse it.
-            if (_emptyLabel == null)
+            // The label is added to each root layout once; later starts on the same view reuse it.
+            if (_emptyLabel == null || _emptyLabel.Parent != View)
             {
                 _emptyLabel = new TextView(Context);
                 _emptyLabel.TextSize = 18;

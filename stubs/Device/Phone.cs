@@ -28,6 +28,10 @@ namespace Device
 
         public string Start()
         {
+            // A fresh boot: nothing from an earlier run of the app is left on the screen.
+            while (Activity != null)
+                Activity.Finish();
+            DeviceScreen.Dialogs.Clear();
             var appAssembly = typeof(TorriVo.Droid.MainApplication).Assembly;
             var application = (Application)Activator.CreateInstance(appAssembly.GetTypes().Single(type => type.GetCustomAttribute<ApplicationAttribute>() != null));
             application.OnCreate();
@@ -144,7 +148,8 @@ namespace Device
 
         private static View Field(string what)
             => Views.FirstOrDefault(v => (v is EditText || v is SearchView) && (Matches(IdName(v), what) || (v is TextView text && Matches(text.Text, what))))
-               ?? MenuItems.FirstOrDefault(item => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what))?.ActionView;
+               ?? MenuItems.FirstOrDefault(item => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what))?.ActionView
+               ?? (Row(what).row is View row ? Visible(row).OfType<EditText>().FirstOrDefault() : null);
 
         private static bool Type(string argument)
         {
