@@ -148,7 +148,7 @@ namespace Device
 
         private static View Field(string what)
             => Views.FirstOrDefault(v => (v is EditText || v is SearchView) && (Matches(IdName(v), what) || (v is TextView text && Matches(text.Text, what))))
-               ?? MenuItems.FirstOrDefault(item => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what))?.ActionView
+               ?? MenuItems.FirstOrDefault(item => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what) || (item.ActionView is SearchView && Matches("search", what)))?.ActionView
                ?? (Row(what).row is View row ? Visible(row).OfType<EditText>().FirstOrDefault() : null);
 
         private static bool Type(string argument)
@@ -236,7 +236,8 @@ namespace Device
                         screen.AppendLine($"  [{drawn.Text}] (shown on a swiped row)");
                 }
             }
-            var menu = MenuItems.Where(item => !string.IsNullOrEmpty(item.Title)).Select(item => item.Title + (item.IsChecked ? " (checked)" : string.Empty)).ToList();
+            var menu = MenuItems.Where(item => !string.IsNullOrEmpty(item.Title) || item.ActionView != null)
+                .Select(item => item.ActionView is View actionView ? Describe(actionView) : item.Title + (item.IsChecked ? " (checked)" : string.Empty)).ToList();
             if (menu.Count > 0)
                 screen.AppendLine("menu: " + string.Join(" | ", menu));
             foreach (var navigation in Views.OfType<NavigationBarView>())
