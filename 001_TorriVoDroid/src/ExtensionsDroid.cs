@@ -84,6 +84,18 @@ namespace TorriVo.Droid
         }
 
         /// <summary>
+        /// Shows an alert with one button; the payload's callback, if any, runs when it is pressed.
+        /// </summary>
+        public static void ShowOkAlert(this Android.Content.Context context, TorriVo.Core.ViewModels.OkAlertPayload payload)
+        {
+            var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(context);
+            builder.SetTitle(payload.Title);
+            builder.SetMessage(payload.Description);
+            builder.SetPositiveButton(payload.OkBtnTitle, (s, args) => payload.Callback?.Invoke());
+            builder.Show();
+        }
+
+        /// <summary>
         /// Each state array pairs with the colour at the same index; the first matching state wins,
         /// so order entries from most to least specific.
         /// </summary>

@@ -88,12 +88,7 @@ namespace TorriVo.Droid
 
         private void OnAlertInteractionRequested(object sender, MvxValueEventArgs<OkAlertPayload> eventArgs)
         {
-            var payload = eventArgs.Value;
-            var builder = new AlertDialog.Builder(Context);
-            builder.SetTitle(payload.Title);
-            builder.SetMessage(payload.Description);
-            builder.SetPositiveButton(payload.OkBtnTitle, (s, args) => payload.Callback?.Invoke());
-            builder.Show();
+            Context.ShowOkAlert(eventArgs.Value);
         }
 
         public override void OnDestroyView()
