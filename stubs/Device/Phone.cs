@@ -69,6 +69,11 @@ namespace Device
 
         private static bool Matches(string name, string what) => !string.IsNullOrEmpty(name) && string.Equals(name.Trim(), what, StringComparison.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// A menu item or bottom tab is named by its title or its id name.
+        /// </summary>
+        private static bool Named(IMenuItem item, string what) => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what);
+
         private static string IdName(View view) => view.Id == 0 ? null : view.Context.Resources.GetResourceEntryName(view.Id);
 
         private static IEnumerable<View> Visible(View view)
@@ -109,12 +114,12 @@ namespace Device
                     .Select(which => dialog.GetButton((int)which)).FirstOrDefault(b => b != null && Matches(b.Text, what));
                 return button != null && Act(() => button.PerformClick());
             }
-            var item = MenuItems.FirstOrDefault(menuItem => Matches(menuItem.Title, what) || Matches(Activity.Resources.GetResourceEntryName(menuItem.ItemId), what));
+            var item = MenuItems.FirstOrDefault(menuItem => Named(menuItem, what));
             if (item != null)
                 return Act(() => Activity.OnMenuItemSelected(0, item));
             foreach (var bar in Views.OfType<NavigationBarView>())
             {
-                var tab = Items(bar.Menu).FirstOrDefault(menuItem => Matches(menuItem.Title, what) || Matches(Activity.Resources.GetResourceEntryName(menuItem.ItemId), what));
+                var tab = Items(bar.Menu).FirstOrDefault(menuItem => Named(menuItem, what));
                 if (tab != null)
                     return Act(() => bar.SelectedItemId = tab.ItemId);
             }
@@ -148,7 +153,7 @@ namespace Device
 
         private static View Field(string what)
             => Views.FirstOrDefault(v => (v is EditText || v is SearchView) && (Matches(IdName(v), what) || (v is TextView text && Matches(text.Text, what))))
-               ?? MenuItems.FirstOrDefault(item => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what) || (item.ActionView is SearchView && Matches("search", what)))?.ActionView
+               ?? MenuItems.FirstOrDefault(item => Named(item, what) || (item.ActionView is SearchView && Matches("search", what)))?.ActionView
                ?? (Row(what).row is View row ? Visible(row).OfType<EditText>().FirstOrDefault() : null);
 
         private static bool Type(string argument)
