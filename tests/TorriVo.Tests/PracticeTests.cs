@@ -99,12 +99,13 @@ namespace TorriVo.Tests
             }
             Assert.True(state.Queues.UsingCooldownForms);
 
-            // A form answered wrongly twice reaches health 7, which is due at once.
+            // A form answered wrongly three times after that reaches health 7, which is due at once.
+            // Without avoidCurrent, since the weak form may be the one last served.
             var weak = Conjugation.ResolveId(6, Paradigm.Get(MoodType.Indicative, TenseType.Future, false), PronounType.Tu);
             state.ModifyVerbFormHealth(weak, true);
             state.ModifyVerbFormHealth(weak, true);
             state.ModifyVerbFormHealth(weak, true);
-            Assert.True(state.Queues.PrepareNextVerb(true));
+            Assert.True(state.Queues.PrepareNextVerb(false));
             Assert.False(state.Queues.UsingCooldownForms);
             Assert.Equal(weak, state.Queues.CurrentVerbFormId);
         }
