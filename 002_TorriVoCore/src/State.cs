@@ -382,13 +382,13 @@ namespace TorriVo.Core
             _allVerbs = _databaseService.SelectVerbs();
             _verbsById = _allVerbs.ToDictionary(verb => verb.Id);
             _verbsBySpanishName = _allVerbs.ToDictionary(verb => verb.Spanish);
+            // Verbs disabled in old preferences reach the database before the disabled set is read.
+            MigrateDisabledVerbs();
             _disabledVerbsIds = _databaseService.SelectDisabledVerbIds();
             _verbFormsHealth = _databaseService.SelectVerbFormsHealth();
 
             // Pro only when the stored hash is this device's, as SaveProPurchase writes it.
             IsProVersion = Preferences.Get(nameof(IsProVersion), string.Empty) == GetDeviceId();
-
-            MigrateDisabledVerbs();
 
             foreach (var irregularity in _databaseService.SelectIrregularities())
             {
