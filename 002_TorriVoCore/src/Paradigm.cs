@@ -79,11 +79,15 @@ namespace TorriVo.Core
                 var name = Tools.GetText("paradigms", IsPerfect ? "imperative.negative" : "imperative");
                 return (string.Empty, name);
             }
-            var tenseKey = Key.Substring(mood.Length + 1);
             if (useSpanishNames)
                 return (Tools.GetText("paradigms", Key), Tools.GetText("paradigms", mood));
             return (Tools.GetText("paradigms", Key + ".full"), Tools.GetText("paradigms", mood + ".title").ToLower());
         }
+
+        /// <summary>
+        /// The imperative has no form for yo.
+        /// </summary>
+        public bool HasPronoun(PronounType pronoun) => !(Mood == MoodType.Imperative && pronoun == PronounType.Yo);
 
         public override string ToString() => Key;
     }

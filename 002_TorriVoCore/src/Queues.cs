@@ -50,11 +50,12 @@ namespace TorriVo.Core
             {
                 foreach (var paradigm in paradigms)
                 {
+                    var paradigmRegularity = verb.Irregularity?.RegularityForParadigm(paradigm);
                     foreach (var pronoun in pronouns)
                     {
-                        if (paradigm.Mood == MoodType.Imperative && pronoun == PronounType.Yo)
+                        if (!paradigm.HasPronoun(pronoun))
                             continue;
-                        var formRegularity = verb.Irregularity?.RegularityForParadigm(paradigm).RegularityForPronoun(pronoun) ?? RegularityType.Regular;
+                        var formRegularity = paradigmRegularity?.RegularityForPronoun(pronoun) ?? RegularityType.Regular;
                         if ((regularity & formRegularity) == 0)
                             continue;
                         forms.Add(Conjugation.ResolveId(verb.Id, paradigm, pronoun));

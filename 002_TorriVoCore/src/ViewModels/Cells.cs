@@ -83,21 +83,22 @@ namespace TorriVo.Core.ViewModels
     }
 
     /// <summary>
-    /// A row with a text field. The setting may refuse a value, so Value always reads the stored
-    /// setting back, and a change is raised after every write so the field shows what was kept.
+    /// A row with a value the setting keeps. The setting may refuse a value, so Value always reads
+    /// the stored setting back, and a change is raised after every write so the row shows what was
+    /// kept.
     /// </summary>
-    public class InputCellViewModel : CellViewModel
+    public abstract class ValueCellViewModel<T> : CellViewModel
     {
-        readonly Func<string> _read;
-        readonly Action<string> _write;
+        readonly Func<T> _read;
+        readonly Action<T> _write;
 
-        public InputCellViewModel(string label, Func<string> read, Action<string> write) : base(label)
+        protected ValueCellViewModel(string label, Func<T> read, Action<T> write) : base(label)
         {
             _read = read;
             _write = write;
         }
 
-        public string Value
+        public T Value
         {
             get => _read();
             set
@@ -109,27 +110,22 @@ namespace TorriVo.Core.ViewModels
     }
 
     /// <summary>
+    /// A row with a text field.
+    /// </summary>
+    public class InputCellViewModel : ValueCellViewModel<string>
+    {
+        public InputCellViewModel(string label, Func<string> read, Action<string> write) : base(label, read, write)
+        {
+        }
+    }
+
+    /// <summary>
     /// A row showing a time of day that a time picker changes; only hour and minute count.
     /// </summary>
-    public class TimeInputCellViewModel : CellViewModel
+    public class TimeInputCellViewModel : ValueCellViewModel<DateTime>
     {
-        readonly Func<DateTime> _read;
-        readonly Action<DateTime> _write;
-
-        public TimeInputCellViewModel(string label, Func<DateTime> read, Action<DateTime> write) : base(label)
+        public TimeInputCellViewModel(string label, Func<DateTime> read, Action<DateTime> write) : base(label, read, write)
         {
-            _read = read;
-            _write = write;
-        }
-
-        public DateTime Value
-        {
-            get => _read();
-            set
-            {
-                _write(value);
-                RaisePropertyChanged();
-            }
         }
     }
 

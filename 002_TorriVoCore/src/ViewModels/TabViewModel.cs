@@ -7,13 +7,11 @@ namespace TorriVo.Core.ViewModels
     /// </summary>
     public abstract class TabViewModel : MvxViewModel
     {
+        /// <param name="id">Names the tab; the root screen finds tabs by their type, so it is not kept.</param>
         protected TabViewModel(string id, Theme theme)
         {
-            Id = id;
             Theme = theme;
         }
-
-        public string Id { get; }
 
         public Theme Theme { get; }
 

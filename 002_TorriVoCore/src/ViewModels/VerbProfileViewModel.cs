@@ -124,8 +124,7 @@ namespace TorriVo.Core.ViewModels
                 var cells = new List<VerbProfileCellViewModel>();
                 foreach (var pronoun in Enum.GetValues<PronounType>().Where(pronouns.Contains))
                 {
-                    // The imperative has no form for yo.
-                    if (paradigm.Mood == MoodType.Imperative && pronoun == PronounType.Yo)
+                    if (!paradigm.HasPronoun(pronoun))
                         continue;
                     cells.Add(new VerbProfileCellViewModel(_state, Theme, Conjugation.ResolveId(verb.Id, paradigm, pronoun),
                         PronounLabel(paradigm, pronoun), conjugation.VerbFormForPronoun(pronoun),
