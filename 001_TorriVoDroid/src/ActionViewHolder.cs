@@ -14,7 +14,6 @@ namespace TorriVo.Droid
     {
         private readonly Theme _theme;
         private readonly TextView _text;
-        private ActionCellViewModel _viewModel;
 
         public ActionViewHolder(View itemView, Theme theme) : base(itemView)
         {
@@ -24,9 +23,8 @@ namespace TorriVo.Droid
 
         public void SetViewModel(ActionCellViewModel viewModel)
         {
-            _viewModel = viewModel;
-            _text.Text = _viewModel.Label;
-            ClickAction = () => _viewModel.Command.Execute();
+            _text.Text = viewModel.Label;
+            ClickAction = () => viewModel.Command.Execute();
 
             _theme.StyleChanged -= OnThemeStyleChanged;
             OnThemeStyleChanged(_theme.Style);

@@ -96,6 +96,19 @@ namespace TorriVo.Droid
         }
 
         /// <summary>
+        /// Shows a yes/no dialog; the payload's callback gets true for yes and false for no.
+        /// </summary>
+        public static void ShowYesNoDialog(this Android.Content.Context context, TorriVo.Core.ViewModels.YesNoDialogPayload payload)
+        {
+            var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(context);
+            builder.SetTitle(payload.Title);
+            builder.SetMessage(payload.Description);
+            builder.SetPositiveButton(payload.YesBtnTitle, (s, args) => payload.Callback?.Invoke(true));
+            builder.SetNegativeButton(payload.NoBtnTitle, (s, args) => payload.Callback?.Invoke(false));
+            builder.Show();
+        }
+
+        /// <summary>
         /// Each state array pairs with the colour at the same index; the first matching state wins,
         /// so order entries from most to least specific.
         /// </summary>

@@ -92,18 +92,7 @@ namespace TorriVo.Droid
         /// </summary>
         private void OnAlertInteractionRequested(object sender, MvxValueEventArgs<OkAlertPayload>? eventArgs)
         {
-            OkAlertPayload payload = eventArgs!.Value;
-
-            var builder = new AlertDialog.Builder(Context);
-            builder.SetTitle(payload.Title);
-            builder.SetMessage(payload.Description);
-
-            builder.SetPositiveButton(payload.OkBtnTitle, (a, args) =>
-            {
-                payload.Callback?.Invoke();
-            });
-
-            builder.Show();
+            Context.ShowOkAlert(eventArgs!.Value);
         }
 
         /// <summary>
@@ -112,23 +101,7 @@ namespace TorriVo.Droid
         /// </summary>
         private void OnDialogInteractionRequested(object sender, MvxValueEventArgs<YesNoDialogPayload> args)
         {
-            YesNoDialogPayload payload = args.Value;
-
-            var builder = new AlertDialog.Builder(Context);
-            builder.SetTitle(payload.Title);
-            builder.SetMessage(payload.Description);
-
-            builder.SetPositiveButton(payload.YesBtnTitle, (a, args) =>
-            {
-                payload.Callback?.Invoke(true);
-            });
-
-            builder.SetNegativeButton(payload.NoBtnTitle, (a, args) =>
-            {
-                payload.Callback?.Invoke(false);
-            });
-
-            builder.Show();
+            Context.ShowYesNoDialog(args.Value);
         }
         #endregion
 

@@ -257,13 +257,7 @@ namespace TorriVo.Droid
 
         private void OnYesNoDialogInteractionRequested(object sender, MvxValueEventArgs<YesNoDialogPayload> eventArgs)
         {
-            var payload = eventArgs.Value;
-            var builder = new AlertDialog.Builder(Context);
-            builder.SetTitle(payload.Title);
-            builder.SetMessage(payload.Description);
-            builder.SetPositiveButton(payload.YesBtnTitle, (s, args) => payload.Callback?.Invoke(true));
-            builder.SetNegativeButton(payload.NoBtnTitle, (s, args) => payload.Callback?.Invoke(false));
-            builder.Show();
+            Context.ShowYesNoDialog(eventArgs.Value);
         }
 
         private void OnTwoOptionsDialogInteractionRequested(object sender, MvxValueEventArgs<TwoOptionsDialogPayload> eventArgs)

@@ -1,4 +1,3 @@
-using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using TorriVo.Core;
@@ -37,7 +36,7 @@ namespace TorriVo.Droid
         {
             ItemView.SetBackgroundColor(_theme.Background.ToNativeColor());
             _text.SetTextColor(_theme.TertiaryText.ToNativeColor());
-            _badge.ImageTintList = ColorStateList.ValueOf(_theme.Active.ToNativeColor());
+            _badge.ImageTintList = _theme.Active.ToColorStateList();
         }
 
         protected override void Dispose(bool disposing)
