@@ -133,6 +133,8 @@ namespace Google.Android.Material.Tabs
                 SelectTab(tab);
         }
 
+        public int TabCount => _tabs.Count;
+
         public Tab GetTabAt(int index) => index >= 0 && index < _tabs.Count ? _tabs[index] : null;
 
         public void SelectTab(Tab tab)

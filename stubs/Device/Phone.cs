@@ -74,6 +74,11 @@ namespace Device
         /// </summary>
         private static bool Named(IMenuItem item, string what) => Matches(item.Title, what) || Matches(Activity.Resources.GetResourceEntryName(item.ItemId), what);
 
+        /// <summary>
+        /// A view is named by its id name or its text.
+        /// </summary>
+        private static bool Named(View view, string what) => Matches(IdName(view), what) || (view is TextView text && Matches(text.Text, what));
+
         private static string IdName(View view) => view.Id == 0 ? null : view.Context.Resources.GetResourceEntryName(view.Id);
 
         private static IEnumerable<View> Visible(View view)
@@ -97,7 +102,7 @@ namespace Device
             var rows = Rows;
             if (int.TryParse(what, out var number))
                 return number >= 1 && number <= rows.Count ? rows[number - 1] : default;
-            return rows.FirstOrDefault(entry => Visible(entry.row).Any(view => Matches(IdName(view), what) || (view is TextView text && Matches(text.Text, what))));
+            return rows.FirstOrDefault(entry => Visible(entry.row).Any(view => Named(view, what)));
         }
 
         private static void Touch(RecyclerView list, params (MotionEventActions action, float x, float y)[] touches)
@@ -125,7 +130,7 @@ namespace Device
             }
             foreach (var tabs in Views.OfType<TabLayout>())
             {
-                var tab = Enumerable.Range(0, 10).Select(tabs.GetTabAt).TakeWhile(t => t != null).FirstOrDefault(t => Matches(t.Text, what));
+                var tab = Tabs(tabs).FirstOrDefault(t => Matches(t.Text, what));
                 if (tab != null)
                     return Act(() => tabs.SelectTab(tab));
             }
@@ -134,7 +139,7 @@ namespace Device
             if (drawn.View is RecyclerView swiped)
                 return Act(() => Touch(swiped, (MotionEventActions.Down, drawn.X + 2, drawn.Y - 2), (MotionEventActions.Up, drawn.X + 2, drawn.Y - 2)));
 
-            var view = Views.FirstOrDefault(v => v is not RecyclerView && (Matches(IdName(v), what) || (v is TextView text && Matches(text.Text, what))));
+            var view = Views.FirstOrDefault(v => v is not RecyclerView && Named(v, what));
             var row = Row(what);
             // Plain texts inside a list row are touched through the list, so the row takes the tap.
             if (row.row != null && (view == null || (!view.Clickable && Visible(row.row).Contains(view))))
@@ -151,8 +156,10 @@ namespace Device
 
         private static IEnumerable<IMenuItem> MenuItems => Items(Activity.OptionsMenu);
 
+        private static IEnumerable<TabLayout.Tab> Tabs(TabLayout tabs) => Enumerable.Range(0, tabs.TabCount).Select(tabs.GetTabAt);
+
         private static View Field(string what)
-            => Views.FirstOrDefault(v => (v is EditText || v is SearchView) && (Matches(IdName(v), what) || (v is TextView text && Matches(text.Text, what))))
+            => Views.FirstOrDefault(v => (v is EditText || v is SearchView) && Named(v, what))
                ?? MenuItems.FirstOrDefault(item => Named(item, what) || (item.ActionView is SearchView && Matches("search", what)))?.ActionView
                ?? (Row(what).row is View row ? Visible(row).OfType<EditText>().FirstOrDefault() : null);
 
@@ -270,7 +277,7 @@ namespace Device
                 CompoundButton compound => string.IsNullOrEmpty(compound.Text) ? string.Empty : $"\"{compound.Text}\"",
                 TextView label when !string.IsNullOrEmpty(label.Text) => $"\"{label.Text}\"",
                 ImageView image when image.ImageResourceId != 0 => view.Context.Resources.GetResourceEntryName(image.ImageResourceId),
-                TabLayout tabs => string.Join(" | ", Enumerable.Range(0, 10).Select(tabs.GetTabAt).TakeWhile(t => t != null).Select(t => t.Position == tabs.SelectedTabPosition ? $"[{t.Text}]" : t.Text)),
+                TabLayout tabs => string.Join(" | ", Tabs(tabs).Select(t => t.Position == tabs.SelectedTabPosition ? $"[{t.Text}]" : t.Text)),
                 Button or ImageButton => "(button)",
                 _ => null
             };

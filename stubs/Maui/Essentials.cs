@@ -93,9 +93,10 @@ namespace Microsoft.Maui.ApplicationModel
 {
     public static class Platform
     {
-        public static object CurrentActivity { get; private set; }
-
-        public static void Init(object activity, object bundle) => CurrentActivity = activity;
+        // Nothing here reads the current activity back, so there is nothing to keep.
+        public static void Init(object activity, object bundle)
+        {
+        }
 
         // No permission requests are ever pending on this device.
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, object grantResults)

@@ -1,6 +1,5 @@
 // Stand-in for Plugin.InAppBilling (Google Play billing). There is no store here: the product is
-// listed, but nothing is ever bought; a purchase is refused as cancelled. Only a test's own call to
-// SetPurchaseForTest can put a purchase on record.
+// listed, but nothing is ever bought; a purchase is refused as cancelled and none is on record.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,53 +71,24 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingImplementation : IInAppBilling
     {
-        private readonly List<InAppBillingPurchase> _purchases = new List<InAppBillingPurchase>();
+        public Task<bool> ConnectAsync() => Task.FromResult(true);
 
-        public bool IsConnected { get; private set; }
-
-        /// <summary>
-        /// For tests only: puts a purchase on record, as a store would after a real payment.
-        /// </summary>
-        public void SetPurchaseForTest(InAppBillingPurchase purchase) => _purchases.Add(purchase);
-
-        public Task<bool> ConnectAsync()
-        {
-            IsConnected = true;
-            return Task.FromResult(true);
-        }
-
-        public Task DisconnectAsync()
-        {
-            IsConnected = false;
-            return Task.CompletedTask;
-        }
+        public Task DisconnectAsync() => Task.CompletedTask;
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, string[] productIds)
             => Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, Name = id, LocalizedPrice = "€4.99" }));
 
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType)
-        {
-            var purchase = _purchases.FirstOrDefault(p => p.ProductId == productId);
-            if (purchase == null)
-                throw new InAppBillingPurchaseException(PurchaseError.UserCancelled);
-            return Task.FromResult(purchase);
-        }
+            => throw new InAppBillingPurchaseException(PurchaseError.UserCancelled);
 
         public Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType)
-            => Task.FromResult<IEnumerable<InAppBillingPurchase>>(_purchases.ToList());
+            => Task.FromResult(Enumerable.Empty<InAppBillingPurchase>());
 
+        /// <summary>
+        /// No purchase is on record, so none can be finalized.
+        /// </summary>
         public Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(string[] transactionIdentifiers)
-        {
-            var finalized = new List<(string, bool)>();
-            foreach (var id in transactionIdentifiers)
-            {
-                var purchase = _purchases.FirstOrDefault(p => p.TransactionIdentifier == id);
-                if (purchase != null)
-                    purchase.IsAcknowledged = true;
-                finalized.Add((id, purchase != null));
-            }
-            return Task.FromResult<IEnumerable<(string, bool)>>(finalized);
-        }
+            => Task.FromResult(transactionIdentifiers.Select(id => (id, false)));
     }
 
     public static class CrossInAppBilling

@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross's IoC container: singletons, lazy singletons, types, constructor injection.
+// Stand-in for MvvmCross's IoC container: singletons, lazy singletons, constructor injection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,12 +31,6 @@ namespace MvvmCross
         public void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
             => RegisterSingleton<TInterface>(() => IoCConstruct<TType>());
 
-        public void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-            => RegisterSingleton<TInterface>(IoCConstruct<TType>());
-
-        public void RegisterType<TInterface, TType>() where TInterface : class where TType : class, TInterface
-            => _resolvers[typeof(TInterface)] = () => IoCConstruct(typeof(TType));
-
         public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
 
         public bool CanResolve(Type type) => _resolvers.ContainsKey(type);
@@ -47,19 +41,8 @@ namespace MvvmCross
         {
             if (_resolvers.TryGetValue(type, out var resolver))
                 return resolver();
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Lazy<>))
-            {
-                // Lazy<T> parameters resolve T on first use, or give null when it never was registered.
-                var inner = type.GetGenericArguments()[0];
-                Func<object> valueFactory = () => CanResolve(inner) ? Resolve(inner) : null;
-                var typedFactory = typeof(MvxIoCProvider).GetMethod(nameof(CastFactory), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                    .MakeGenericMethod(inner).Invoke(null, new object[] { valueFactory });
-                return Activator.CreateInstance(type, typedFactory);
-            }
             throw new InvalidOperationException("Nothing registered for " + type.FullName);
         }
-
-        private static Func<T> CastFactory<T>(Func<object> factory) => () => (T)factory();
 
         public T GetSingleton<T>() where T : class => Resolve<T>();
 

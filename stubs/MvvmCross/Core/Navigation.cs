@@ -12,12 +12,6 @@ namespace MvvmCross.Presenters.Hints
     public class MvxPresentationHint
     {
     }
-
-    public class MvxClosePresentationHint : MvxPresentationHint
-    {
-        public MvxClosePresentationHint(IMvxViewModel viewModelToClose) => ViewModelToClose = viewModelToClose;
-        public IMvxViewModel ViewModelToClose { get; }
-    }
 }
 
 namespace MvvmCross.Presenters

@@ -60,10 +60,8 @@ namespace MvvmCross.Plugin.ResxLocalization
 
         public MvxResxTextProvider(ResourceManager resourceManager) => _resourceManager = resourceManager;
 
-        public CultureInfo CurrentLanguage { get; set; }
-
         public string GetText(string namespaceKey, string typeKey, string name)
-            => _resourceManager.GetString(typeKey + "." + name, CurrentLanguage);
+            => _resourceManager.GetString(typeKey + "." + name);
     }
 }
 

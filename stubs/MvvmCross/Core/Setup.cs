@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross's setup: fills the IoC container, builds the app and its presenter, starts it.
+// Stand-in for MvvmCross's setup: fills the IoC container, builds the app and its presenter.
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
@@ -24,7 +24,5 @@ namespace MvvmCross.Core
             CreateApp().Initialize();
             InitializeLastChance();
         }
-
-        public System.Threading.Tasks.Task StartAsync() => Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
     }
 }

@@ -33,24 +33,13 @@ namespace MvvmCross.ViewModels
 
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
-        public Task RaiseAllPropertiesChanged()
-        {
-            RaisePropertyChanged(string.Empty);
-            return Task.CompletedTask;
-        }
     }
 
     public interface IMvxViewModel : INotifyPropertyChanged
     {
         void Prepare();
         Task Initialize();
-        void ViewCreated();
         void ViewAppearing();
-        void ViewAppeared();
-        void ViewDisappearing();
-        void ViewDisappeared();
-        void ViewDestroy(bool viewFinishing = true);
     }
 
     public interface IMvxViewModel<TParameter> : IMvxViewModel
@@ -62,12 +51,7 @@ namespace MvvmCross.ViewModels
     {
         public virtual void Prepare() { }
         public virtual Task Initialize() => Task.CompletedTask;
-        public virtual void ViewCreated() { }
         public virtual void ViewAppearing() { }
-        public virtual void ViewAppeared() { }
-        public virtual void ViewDisappearing() { }
-        public virtual void ViewDisappeared() { }
-        public virtual void ViewDestroy(bool viewFinishing = true) { }
     }
 
     public abstract class MvxViewModel<TParameter> : MvxViewModel, IMvxViewModel<TParameter>
@@ -97,21 +81,15 @@ namespace MvvmCross.ViewModels
         public void Raise(T request) => Requested?.Invoke(this, new MvxValueEventArgs<T>(request));
     }
 
-    public interface IMvxAppStart
-    {
-        Task StartAsync();
-    }
-
-    public class MvxAppStart<TViewModel> : IMvxAppStart where TViewModel : IMvxViewModel
-    {
-        public Task StartAsync() => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<TViewModel>();
-    }
-
     public abstract class MvxApplication
     {
         public virtual void Initialize() { }
 
+        /// <summary>
+        /// On Android the activity marked MainLauncher is the app's start, so nothing is kept.
+        /// </summary>
         protected void RegisterAppStart<TViewModel>() where TViewModel : IMvxViewModel
-            => Mvx.IoCProvider.RegisterSingleton<IMvxAppStart>(new MvxAppStart<TViewModel>());
+        {
+        }
     }
 }

@@ -126,29 +126,19 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
         }
 
-        public virtual Task<bool> ChangePresentation(MvxPresentationHint hint)
-            => hint is MvxClosePresentationHint close ? Close(close.ViewModelToClose) : HandlePresentationChange(hint);
+        public virtual Task<bool> ChangePresentation(MvxPresentationHint hint) => HandlePresentationChange(hint);
 
         /// <summary>
-        /// A fragment shown onto the back stack closes by popping back to before it; another is
-        /// removed; an activity finishes.
+        /// The app closes only fragments it showed onto the back stack: popping back to before one
+        /// closes it.
         /// </summary>
         public virtual Task<bool> Close(IMvxViewModel viewModel)
         {
-            var activity = (AppCompatActivity)CurrentActivity;
-            if (activity is MvxActivity mvxActivity && mvxActivity.ViewModel == viewModel)
-            {
-                activity.Finish();
-                return Task.FromResult(true);
-            }
-            var manager = activity.SupportFragmentManager;
+            var manager = ((AppCompatActivity)CurrentActivity).SupportFragmentManager;
             var fragment = manager.Fragments.OfType<MvxFragment>().FirstOrDefault(f => f.ViewModel == viewModel);
             if (fragment == null)
                 return Task.FromResult(false);
-            if (fragment.GetType().GetCustomAttribute<MvxFragmentPresentationAttribute>().AddToBackStack)
-                manager.PopBackStack(fragment.Tag, FragmentManager.PopBackStackInclusive);
-            else
-                manager.BeginTransaction().Remove(fragment).Commit();
+            manager.PopBackStack(fragment.Tag, FragmentManager.PopBackStackInclusive);
             return Task.FromResult(true);
         }
     }

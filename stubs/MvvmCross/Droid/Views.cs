@@ -1,7 +1,5 @@
 // Stand-in for MvvmCross's Android application, activity and fragment base classes: they keep the
-// view model, hand it the view's lifecycle (ViewCreated on create, ViewAppearing and ViewAppeared
-// on resume, ViewDisappearing and ViewDisappeared on pause, ViewDestroy on destroy) and own the
-// view's bindings.
+// view model, tell it when the view appears (ViewAppearing on resume) and own the view's bindings.
 using System;
 using Android.App;
 using Android.OS;
@@ -74,27 +72,17 @@ namespace MvvmCross.Platforms.Android.Views
         {
             ViewModel ??= MvxAndroidViewPresenter.TakeViewModel(GetType()) ?? LoadViewModel();
             base.OnCreate(bundle);
-            ViewModel.ViewCreated();
         }
 
         protected override void OnResume()
         {
             base.OnResume();
             ViewModel.ViewAppearing();
-            ViewModel.ViewAppeared();
-        }
-
-        protected override void OnPause()
-        {
-            base.OnPause();
-            ViewModel.ViewDisappearing();
-            ViewModel.ViewDisappeared();
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            ViewModel.ViewDestroy(IsFinishing);
             BindingContext.ClearAllBindings();
         }
     }
@@ -142,36 +130,16 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
             }
         }
 
-        public override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            ViewModel.ViewCreated();
-        }
-
         public override void OnResume()
         {
             base.OnResume();
             ViewModel.ViewAppearing();
-            ViewModel.ViewAppeared();
-        }
-
-        public override void OnPause()
-        {
-            base.OnPause();
-            ViewModel.ViewDisappearing();
-            ViewModel.ViewDisappeared();
         }
 
         public override void OnDestroyView()
         {
             base.OnDestroyView();
             BindingContext.ClearAllBindings();
-        }
-
-        public override void OnDestroy()
-        {
-            base.OnDestroy();
-            ViewModel.ViewDestroy();
         }
     }
 
