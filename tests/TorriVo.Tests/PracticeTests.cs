@@ -133,15 +133,14 @@ namespace TorriVo.Tests
         {
             var app = new CoreApp();
             app.State.UseTypingToAnswer = true;
-            // hablar, preterite, él: "habló".
+            // hablar, preterite, él: "habló", made the weakest form so that it comes first.
             app.State.DisableAllVerbs();
             app.State.EnableVerb(app.State.VerbForId(6), true);
+            var hablo = Conjugation.ResolveId(6, Paradigm.Get(MoodType.Indicative, TenseType.Preterite, false), PronounType.El);
+            app.State.ModifyVerbFormHealth(hablo, true);
+            app.State.ModifyVerbFormHealth(hablo, true);
             var practice = app.Create<PracticeViewModel>();
             practice.ViewAppearing();
-            while (!practice.HiddenAnswer.Contains('ó'))
-            {
-                practice.RateTypedAnswer();
-            }
             var typed = practice.HiddenAnswer.Replace('ó', 'o');
 
             var colors = practice.ColorsForTypedAnswer(typed);
