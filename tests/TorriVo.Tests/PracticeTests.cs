@@ -150,6 +150,20 @@ namespace TorriVo.Tests
         }
 
         [Fact]
+        public void VerbsDisabledInOldPreferencesAreDisabledFromTheFirstLaunchAfterUpdate()
+        {
+            var home = Directory.CreateTempSubdirectory("torrivo").FullName;
+            Environment.SetEnvironmentVariable("HOME", home);
+            Microsoft.Maui.Storage.Preferences.Set("LastLaunch", 1L);
+            Microsoft.Maui.Storage.Preferences.Set("verb_hablar", true);
+
+            var app = new CoreApp(home);
+
+            Assert.False(app.State.VerbIsEnabled(app.State.VerbForId(6)));
+            Assert.False(Microsoft.Maui.Storage.Preferences.ContainsKey("verb_hablar"));
+        }
+
+        [Fact]
         public void NoVerbsAlertGivesTheReasonsAndOkGoesToSettings()
         {
             var app = new CoreApp();
