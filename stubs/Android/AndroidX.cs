@@ -85,19 +85,11 @@ namespace AndroidX.AppCompat.App
 
         /// <summary>
         /// A tapped options menu item (or the action bar's up button, item id Android.Resource.Id.Home)
-        /// goes to the activity, then to the fragments, then up navigation.
+        /// goes to the activity, then to the fragments. No activity here names a parent activity, so
+        /// there is no up navigation beyond that.
         /// </summary>
         public bool OnMenuItemSelected(int featureId, IMenuItem item)
-        {
-            if (OnOptionsItemSelected(item) || SupportFragmentManager.MenuFragments.Any(fragment => fragment.OnOptionsItemSelected(item)))
-                return true;
-            return item.ItemId == Android.Resource.Id.Home && (SupportActionBar.DisplayOptions & ActionBar.DisplayHomeAsUp) != 0 && OnSupportNavigateUp();
-        }
-
-        /// <summary>
-        /// No activity here names a parent activity, so there is nowhere up to go.
-        /// </summary>
-        public virtual bool OnSupportNavigateUp() => false;
+            => OnOptionsItemSelected(item) || SupportFragmentManager.MenuFragments.Any(fragment => fragment.OnOptionsItemSelected(item));
 
         /// <summary>
         /// Back pops the fragment back stack while it has entries, else finishes the activity.

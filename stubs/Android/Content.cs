@@ -137,32 +137,16 @@ namespace Android.Content.Res
         public Stream Open(string fileName) => File.OpenRead(global::System.IO.Path.Combine(AppContext.BaseDirectory, "Assets", fileName));
     }
 
+    /// <summary>
+    /// Nothing on this device draws by state, so the states and colours are not kept.
+    /// </summary>
     public class ColorStateList : Java.Lang.Object
     {
-        private readonly int[][] _states;
-        private readonly int[] _colors;
-
         public ColorStateList(int[][] states, int[] colors)
         {
-            _states = states;
-            _colors = colors;
         }
 
         public static ColorStateList ValueOf(Color color) => new ColorStateList(new[] { new int[0] }, new int[] { color });
-
-        /// <summary>
-        /// The colour for a view in the given states: the first entry whose required states are all
-        /// present and whose negated states are all absent.
-        /// </summary>
-        public Color GetColorForState(int[] stateSet, Color defaultColor)
-        {
-            for (var i = 0; i < _states.Length; i++)
-            {
-                if (Array.TrueForAll(_states[i], s => s > 0 ? Array.IndexOf(stateSet, s) >= 0 : Array.IndexOf(stateSet, -s) < 0))
-                    return new Color(_colors[i]);
-            }
-            return defaultColor;
-        }
     }
 }
 

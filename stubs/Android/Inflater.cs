@@ -33,22 +33,22 @@ namespace Android.Views
         /// </summary>
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = Create(AppResources.Xml("layout", resource).Root, root);
+            var view = Create(AppResources.Xml("layout", resource).Root);
+            if (root != null)
+                view.LayoutParameters = root.GenerateDefaultLayoutParams();
             if (root == null || !attachToRoot)
                 return view;
             root.AddView(view);
             return root;
         }
 
-        private View Create(XElement element, ViewGroup parent)
+        private View Create(XElement element)
         {
             var view = CreateView(element.Name.LocalName, _context);
-            if (parent != null)
-                view.LayoutParameters = parent.GenerateDefaultLayoutParams();
             foreach (var attribute in element.Attributes().Where(a => a.Name.NamespaceName != "http://schemas.android.com/tools"))
                 Apply(view, attribute.Name.LocalName, attribute.Value);
             foreach (var child in element.Elements())
-                ((ViewGroup)view).AddView(Create(child, (ViewGroup)view));
+                ((ViewGroup)view).AddView(Create(child));
             return view;
         }
 
@@ -138,10 +138,9 @@ namespace Android.Content.Res
 
         private static void Load()
         {
-            var assembly = Application.Context.GetType().Assembly;
-            if (assembly == _assembly)
+            if (_assembly != null)
                 return;
-            _assembly = assembly;
+            var assembly = _assembly = Application.Context.GetType().Assembly;
             // Ids first, so a view id's name is found before any other kind sharing the number.
             var kinds = assembly.GetTypes().First(type => type.Name == "Resource" && !type.IsNested).GetNestedTypes()
                 .Concat(typeof(Resource).GetNestedTypes()).OrderBy(kind => kind.Name != "Id");

@@ -27,13 +27,6 @@ namespace Android.Widget
         }
     }
 
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
-    }
-
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context)
