@@ -72,7 +72,23 @@ namespace TorriVo.Droid
         /// </summary>
         private void OnDialogInteractionRequested(object sender, MvxValueEventArgs<YesNoDialogPayload> args)
         {
-            Context.ShowYesNoDialog(args.Value);
+            YesNoDialogPayload payload = args.Value;
+
+            var builder = new AlertDialog.Builder(Context);
+            builder.SetTitle(payload.Title);
+            builder.SetMessage(payload.Description);
+
+            builder.SetPositiveButton(payload.YesBtnTitle, (a, args) =>
+            {
+                payload.Callback?.Invoke(true);
+            });
+
+            builder.SetNegativeButton(payload.NoBtnTitle, (a, args) =>
+            {
+                payload.Callback?.Invoke(false);
+            });
+
+            builder.Show();
         }
 
         public override void OnDestroyView()

@@ -92,7 +92,18 @@ namespace TorriVo.Droid
         /// </summary>
         private void OnAlertInteractionRequested(object sender, MvxValueEventArgs<OkAlertPayload>? eventArgs)
         {
-            Context.ShowOkAlert(eventArgs!.Value);
+            OkAlertPayload payload = eventArgs!.Value;
+
+            var builder = new AlertDialog.Builder(Context);
+            builder.SetTitle(payload.Title);
+            builder.SetMessage(payload.Description);
+
+            builder.SetPositiveButton(payload.OkBtnTitle, (a, args) =>
+            {
+                payload.Callback?.Invoke();
+            });
+
+            builder.Show();
         }
 
         /// <summary>
@@ -101,7 +112,23 @@ namespace TorriVo.Droid
         /// </summary>
         private void OnDialogInteractionRequested(object sender, MvxValueEventArgs<YesNoDialogPayload> args)
         {
-            Context.ShowYesNoDialog(args.Value);
+            YesNoDialogPayload payload = args.Value;
+
+            var builder = new AlertDialog.Builder(Context);
+            builder.SetTitle(payload.Title);
+            builder.SetMessage(payload.Description);
+
+            builder.SetPositiveButton(payload.YesBtnTitle, (a, args) =>
+            {
+                payload.Callback?.Invoke(true);
+            });
+
+            builder.SetNegativeButton(payload.NoBtnTitle, (a, args) =>
+            {
+                payload.Callback?.Invoke(false);
+            });
+
+            builder.Show();
         }
         #endregion
 

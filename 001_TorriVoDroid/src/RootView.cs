@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Drawing;
 using System.Threading.Tasks;
 using Android.App;
@@ -86,10 +85,6 @@ namespace TorriVo.Droid
             menu.FindItem(Resource.Id.verbs).SetTitle(Tools.GetText("VerbsViewModel", "tab.name"));
             menu.FindItem(Resource.Id.settings).SetTitle(Tools.GetText("SettingsViewModel", "tab.name"));
 
-            // Selecting a tab shows its screen: the menu holds the tabs in the view model's order.
-            _bottomNavigation.ItemSelected += (sender, e) => ViewModel.NavigationService.Navigate(
-                ViewModel.Tabs[Enumerable.Range(0, menu.Size()).First(index => menu.GetItem(index).ItemId == e.Item.ItemId)]);
-
             UpdateStyle();
 
             // Shadow radius scales with screen width: a 1080 px wide display gives round(37.8) =
@@ -101,6 +96,7 @@ namespace TorriVo.Droid
             // Subscribing before the first ShowViewModel lets the Pro tab check run on that first
             // navigation too.
             ViewModel.NavigationService.DidNavigate += OnDidNavigate;
+            _bottomNavigation.ItemSelected += OnBottomNavigationItemSelected;
             ShowViewModel(typeof(PracticeViewModel));
 
             // A back-stack listener hides the action bar when a pop involves a top-level tab view,
@@ -261,6 +257,22 @@ namespace TorriVo.Droid
         private void OnDidNavigate(object sender, IMvxNavigateEventArgs e)
         {
             CheckProTab();
+        }
+
+        /// <summary>
+        /// Selecting a tab shows its screen: the menu holds the tabs in the view model's order.
+        /// </summary>
+        private void OnBottomNavigationItemSelected(object sender, BottomNavigationView.ItemSelectedEventArgs e)
+        {
+            var menu = _bottomNavigation.Menu;
+
+            for(int index = 0; index < menu.Size(); index++)
+            {
+                if(menu.GetItem(index).ItemId == e.Item.ItemId)
+                {
+                    ViewModel.NavigationService.Navigate(ViewModel.Tabs[index]);
+                }
+            }
         }
 
         private void OnThemeStyleChanged(Core.ThemeStyle style)

@@ -65,8 +65,6 @@ namespace TorriVo.Core
         public static Paradigm Get(MoodType mood, TenseType tense, bool isPerfect)
             => _validParadigms.FirstOrDefault(p => p.Mood == mood && p.Tense == tense && p.IsPerfect == isPerfect);
 
-        public static Paradigm ForKey(string key) => _validParadigms.FirstOrDefault(p => p.Key == key);
-
         /// <summary>
         /// Spanish names are the grammar's own ("pretérito", "subjuntivo"); the others are the
         /// translated full names. The imperatives carry their whole name in the mood.

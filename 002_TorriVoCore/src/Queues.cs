@@ -31,7 +31,7 @@ namespace TorriVo.Core
         /// </summary>
         public bool UsingCooldownForms { get; private set; }
 
-        public static long IntervalForHealth(uint health) => (VerbFormHealth.kMax - health) * (long)VerbFormHealth.kTimeStep;
+        static long IntervalForHealth(uint health) => (VerbFormHealth.kMax - health) * (long)VerbFormHealth.kTimeStep;
 
         /// <summary>
         /// Every form the settings let the learner practise: enabled verbs in the rank range that

@@ -387,8 +387,9 @@ namespace TorriVo.Core
             _disabledVerbsIds = _databaseService.SelectDisabledVerbIds();
             _verbFormsHealth = _databaseService.SelectVerbFormsHealth();
 
-            // Pro only when the stored hash is this device's, as SaveProPurchase writes it.
-            IsProVersion = Preferences.Get(nameof(IsProVersion), string.Empty) == GetDeviceId();
+            // Pro only when the stored hash is this device's, as SaveProPurchase writes it. No
+            // purchase reads as null, which no device id equals, not even an empty one.
+            IsProVersion = Preferences.Get(nameof(IsProVersion), null as string) == GetDeviceId();
 
             foreach (var irregularity in _databaseService.SelectIrregularities())
             {

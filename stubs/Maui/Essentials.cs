@@ -77,8 +77,9 @@ namespace Microsoft.Maui.Devices
         public static DevicePlatform Platform => DevicePlatform.Android;
         public static DeviceIdiom Idiom => DeviceIdiom.Phone;
         public static DeviceType DeviceType => DeviceType.Virtual;
-        public static string Manufacturer => "Google";
-        public static string Model => "sdk_gphone64_x86_64";
+        // A test may set them, to be a device that reports neither.
+        public static string Manufacturer { get; set; } = "Google";
+        public static string Model { get; set; } = "sdk_gphone64_x86_64";
     }
 
     public readonly record struct DisplayInfo(double Width, double Height, double Density);

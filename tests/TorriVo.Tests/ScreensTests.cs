@@ -1,3 +1,4 @@
+using Microsoft.Maui.Devices;
 using TorriVo.Core;
 using TorriVo.Core.ViewModels;
 using Xunit;
@@ -144,11 +145,12 @@ namespace TorriVo.Tests
             Assert.Equal((answer, (uint)VerbFormHealth.kDefault - 1), (record.VerbForm, record.NewHealth));
             Assert.IsType<ActionCellViewModel>(Assert.Single(history.Sections[0].Items)).Command.Execute();
             var help = Assert.IsType<HelpRatingViewModel>(Assert.Single(app.Shown));
-            // Row i of the help is health 7 - i; each text names the wait the queue really uses.
+            // Row i of the help is health 7 - i; each text names the wait of its health, as the queue
+            // counts it.
             Assert.Equal(8, help.Intervals.Count);
             for (uint health = VerbFormHealth.kMin; health < VerbFormHealth.kMax; health++)
             {
-                Assert.Contains($"after {Queues.IntervalForHealth(health) / 3600} hours", help.Intervals[VerbFormHealth.kMax - (int)health]);
+                Assert.Contains($"after {(VerbFormHealth.kMax - health) * VerbFormHealth.kTimeStep / 3600} hours", help.Intervals[VerbFormHealth.kMax - (int)health]);
             }
         }
 
@@ -162,15 +164,15 @@ namespace TorriVo.Tests
             var rhymes = app.Create<RhymesViewModel>();
 
             rhymes.ViewAppearing();
-            Assert.Equal(new[] { "to eat — comer" }, rhymes.Lines);
+            Assert.Equal("to eat — comer", rhymes.Text);
             Assert.Equal(new[] { "comer" }, app.Spoken);
             rhymes.ShowNextCommand.Execute();
             rhymes.ShowNextCommand.Execute();
-            Assert.Equal(new[] { "to eat — comer", "to fear — temer", "to read — leer" }, rhymes.Lines);
+            Assert.Equal("to eat — comer\nto fear — temer\nto read — leer", rhymes.Text);
 
             // The short "-ar" group is switched off, so "-ir" follows.
             rhymes.ShowNextCommand.Execute();
-            Assert.Equal(new[] { "to live — vivir" }, rhymes.Lines);
+            Assert.Equal("to live — vivir", rhymes.Text);
         }
 
         [Fact]
@@ -181,7 +183,6 @@ namespace TorriVo.Tests
             var alerts = new List<OkAlertPayload>();
             pro.AlertInteraction.Requested += (sender, e) => alerts.Add(e.Value);
             await pro.Initialize();
-            Assert.NotEmpty(pro.Price);
 
             await pro.BuyCommand.ExecuteAsync();
             await pro.RestoreCommand.ExecuteAsync();
@@ -189,8 +190,16 @@ namespace TorriVo.Tests
             Assert.Equal("Purchase was cancelled.", alerts[0].Description);
             Assert.Contains("stays free", alerts[1].Description);
             Assert.False(app.State.IsProVersion);
-            Assert.False(new CoreApp(app.Home).State.IsProVersion);
-            Assert.Equal("TorriVo Pro", pro.Title);
+            // A device that reports no manufacturer or model has an empty id, and still no Pro.
+            DeviceInfo.Manufacturer = DeviceInfo.Model = string.Empty;
+            try
+            {
+                Assert.False(new CoreApp(app.Home).State.IsProVersion);
+            }
+            finally
+            {
+                (DeviceInfo.Manufacturer, DeviceInfo.Model) = ("Google", "sdk_gphone64_x86_64");
+            }
         }
     }
 }

@@ -79,7 +79,7 @@ namespace TorriVo.Tests
 
             Row<SwitchCellViewModel>(paradigms, "Use Spanish tense names").IsOn = true;
             Row<SwitchCellViewModel>(paradigms, "Condicional").IsOn = true;
-            Assert.Contains(Paradigm.ForKey("indicative.conditional"), app.State.SelectEnabledAndPurchasedParadigms());
+            Assert.Contains(Paradigm.Get(MoodType.Indicative, TenseType.Conditional, false), app.State.SelectEnabledAndPurchasedParadigms());
             Assert.DoesNotContain(paradigms.Sections, section => section.Header == "Progressive");
 
             Row<SwitchCellViewModel>(paradigms, "Include progressive tenses").IsOn = true;
@@ -143,7 +143,7 @@ namespace TorriVo.Tests
             Row<SwitchCellViewModel>(answers, "Type answers").IsOn = true;
             Assert.True(app.State.UseTypingToAnswer && highlight.InputEnabled);
 
-            var formId = Conjugation.ResolveId(app.State.SelectVerbs()[0].Id, Paradigm.ForKey("indicative.present"), PronounType.Yo);
+            var formId = Conjugation.ResolveId(app.State.SelectVerbs()[0].Id, Paradigm.Get(MoodType.Indicative, TenseType.Present, false), PronounType.Yo);
             app.State.ModifyVerbFormHealth(formId, increase: true);
             var dialogs = Requests(answers.DialogInteraction);
             Row<ActionCellViewModel>(answers, "Reset ratings").Command.Execute();

@@ -13,6 +13,8 @@ namespace TorriVo.Core.ViewModels
         readonly State _state;
         readonly IPronunciationService _pronunciationService;
         List<Verb> _group = new List<Verb>();
+        // The lines of the current group shown so far.
+        readonly List<string> _lines = new List<string>();
 
         public RhymesViewModel(State state, Theme theme, IPronunciationService pronunciationService)
             : base("tab_rhymes", theme)
@@ -22,12 +24,7 @@ namespace TorriVo.Core.ViewModels
             ShowNextCommand = new MvxCommand(ShowNext);
         }
 
-        /// <summary>
-        /// The lines of the current group shown so far.
-        /// </summary>
-        public List<string> Lines { get; private set; } = new List<string>();
-
-        public string Text => string.Join("\n", Lines);
+        public string Text => string.Join("\n", _lines);
 
         public string ShowNextLabel => Tools.GetText(this, "ax.showNext");
 
@@ -37,7 +34,7 @@ namespace TorriVo.Core.ViewModels
         {
             base.ViewAppearing();
 
-            if (Lines.Count == 0)
+            if (_lines.Count == 0)
             {
                 ShowNext();
             }
@@ -45,21 +42,20 @@ namespace TorriVo.Core.ViewModels
 
         void ShowNext()
         {
-            var lines = new List<string>(Lines);
-            if (lines.Count == _group.Count)
+            if (_lines.Count == _group.Count)
             {
                 // Null when every rhyme length is switched off: nothing to show.
                 var rhymeId = _state.Queues.NextRhymeId();
                 _group = rhymeId == null ? new List<Verb>() : _state.VerbsForRhyme(rhymeId);
-                lines.Clear();
+                _lines.Clear();
             }
 
-            if (lines.Count < _group.Count)
+            if (_lines.Count < _group.Count)
             {
-                var verb = _group[lines.Count];
+                var verb = _group[_lines.Count];
                 // Always reflexive verbs are stored without "se", as Practice shows them.
                 var spanish = verb.Reflexive == Reflexive.Always ? verb.Spanish + "se" : verb.Spanish;
-                lines.Add(_state.UseEnglishToSpanishInRhymes ? $"{verb.Translation} — {spanish}" : $"{spanish} — {verb.Translation}");
+                _lines.Add(_state.UseEnglishToSpanishInRhymes ? $"{verb.Translation} — {spanish}" : $"{spanish} — {verb.Translation}");
 
                 if (_state.AutoPronounceRhymes && _pronunciationService.CanPronounceSpanish())
                 {
@@ -67,8 +63,6 @@ namespace TorriVo.Core.ViewModels
                 }
             }
 
-            Lines = lines;
-            RaisePropertyChanged(nameof(Lines));
             RaisePropertyChanged(nameof(Text));
         }
     }

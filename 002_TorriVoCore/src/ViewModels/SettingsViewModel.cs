@@ -12,11 +12,9 @@ namespace TorriVo.Core.ViewModels
     /// </summary>
     public class SettingsViewModel : TabViewModel, ITableViewModel
     {
-        public static readonly string Id = "tab_settings";
-
         readonly MvxInteraction<OkAlertPayload> _alertInteraction = new MvxInteraction<OkAlertPayload>();
 
-        public SettingsViewModel(State state, Theme theme, IMvxNavigationService navigationService) : base(Id, theme)
+        public SettingsViewModel(State state, Theme theme, IMvxNavigationService navigationService) : base("tab_settings", theme)
         {
             OnCellSelectionCommand = new MvxCommand<object>(item => (item as ActionCellViewModel)?.Command.Execute());
 
