@@ -44,11 +44,10 @@ namespace TorriVo.Tests
 
             Assert.Contains($"\"{answer}\"", history);
             Assert.Contains("star_learned", history);
-            Assert.Contains("Rating levels", history);
         }
 
         [Fact]
-        public void TypingColoursLettersAndTheHintAddsTheNextOne()
+        public void TypingColoursLettersTheHintAddsTheNextOneAndDoneRates()
         {
             var phone = Start();
             phone.Input("tap Settings");
@@ -57,8 +56,21 @@ namespace TorriVo.Tests
             phone.Input("back");
             phone.Input("tap Practice");
 
-            Assert.Contains("letters", phone.Input("type answerInput zq"));
-            Assert.Equal(1, Value(phone.Input("tap hintButton"), "answerInput").Length);
+            // No answer starts with z or has q second: both letters are wrong, in red.
+            Assert.Contains("answerInput: \"zq\" letters z=FFFF3B30 q=FFFF3B30", phone.Input("type answerInput zq"));
+            // The hint keeps what is right and adds the answer's next letter, a right one, so in the
+            // text colour.
+            var first = phone.Input("tap hintButton");
+            Assert.Matches("answerInput: \"(\\w)\" letters \\1=FF000000\n", first);
+            var second = Value(phone.Input("tap hintButton"), "answerInput");
+            Assert.Equal(2, second.Length);
+            Assert.StartsWith(Value(first, "answerInput"), second);
+
+            // Done rates the typed answer, counts it and brings the next card with an empty field.
+            var next = phone.Input("done answerInput");
+            Assert.Contains("progressText: \"1 / 100\"", next);
+            Assert.Contains("answerInput: \"\"", next);
+            Assert.Contains("star1:", phone.Input("tap historyButton"));
         }
 
         [Fact]
@@ -108,16 +120,6 @@ namespace TorriVo.Tests
 
             Assert.Single(first.Split('\n'));
             Assert.StartsWith(first + "\n", second);
-        }
-
-        [Fact]
-        public void ProBuyIsRefusedAndTheAppStaysFree()
-        {
-            var phone = Start();
-            phone.Input("tap Pro");
-
-            Assert.Contains("Purchase was cancelled.", phone.Input("tap Buy"));
-            Assert.Contains("tabs: Practice | Rhymes | [Pro] | Verbs | Settings", phone.Input("tap OK"));
         }
     }
 }

@@ -183,5 +183,49 @@ namespace TorriVo.Tests
             alert.Callback();
             Assert.Equal(typeof(SettingsViewModel), Assert.IsType<ActivateTabHint>(Assert.Single(app.Hints)).ViewModelType);
         }
+
+        [Fact]
+        public void CooldownAlertComesOnceOnTheMoveFromDueToWaitingForms()
+        {
+            var app = new CoreApp();
+            app.State.DisableAllVerbs();
+            app.State.EnableVerb(app.State.VerbForId(6), true);
+            var practice = app.Create<PracticeViewModel>();
+            var alerts = new List<OkAlertPayload>();
+            practice.AlertInteraction.Requested += (sender, args) => alerts.Add(args.Value);
+            practice.ViewAppearing();
+
+            // Each form rated correct waits 54 hours; reveal and rate until none is due.
+            while (!app.State.Queues.UsingCooldownForms)
+            {
+                practice.RateCorrectCommand.Execute();
+                practice.RateCorrectCommand.Execute();
+            }
+            Assert.Equal("All caught up!", Assert.Single(alerts).Title);
+            // Waiting forms after waiting forms, or the view appearing again, alert no more.
+            practice.RateCorrectCommand.Execute();
+            practice.RateCorrectCommand.Execute();
+            practice.ViewAppearing();
+            Assert.Single(alerts);
+        }
+
+        [Fact]
+        public async Task PronounceBeforeSpanishSpeechIsAvailableSaysSo()
+        {
+            var app = new CoreApp { CanSpeak = false };
+            var practice = app.Create<PracticeViewModel>();
+            OkAlertPayload alert = null;
+            practice.AlertInteraction.Requested += (sender, args) => alert = args.Value;
+            practice.ViewAppearing();
+
+            await practice.PronounceCommand.ExecuteAsync();
+            Assert.Equal("No Spanish voice", alert.Title);
+            Assert.Empty(app.Spoken);
+
+            // Once speech is there, the card's infinitive is spoken.
+            app.CanSpeak = true;
+            await practice.PronounceCommand.ExecuteAsync();
+            Assert.Equal(app.State.VerbForId(Conjugation.PropertiesFromId(app.State.Queues.CurrentVerbFormId).verbId).Spanish, Assert.Single(app.Spoken));
+        }
     }
 }

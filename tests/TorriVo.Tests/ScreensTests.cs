@@ -46,8 +46,8 @@ namespace TorriVo.Tests
         {
             var app = new CoreApp();
             var verbs = app.Create<VerbsViewModel>();
-            var changes = 0;
-            verbs.PropertyChanged += (sender, e) => changes++;
+            var raised = new List<string>();
+            verbs.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
             List<Verb> Listed() => verbs.Sections.SelectMany(section => section.Items).Cast<Verb>().ToList();
             var hablar = app.State.VerbForId(6);
 
@@ -55,7 +55,8 @@ namespace TorriVo.Tests
             Assert.Equal(hablar, Assert.Single(Listed()));
             verbs.SearchFilter = "speak";
             Assert.Equal(hablar, Assert.Single(Listed()));
-            Assert.True(changes > 0);
+            // The list is shown anew only when Sections is raised.
+            Assert.Equal(2, raised.Count(name => name == nameof(VerbsViewModel.Sections)));
             verbs.SearchFilter = "";
 
             verbs.DisableOrEnableVerb(hablar);

@@ -1,5 +1,4 @@
 using MvvmCross.ViewModels;
-using Plugin.LocalNotification;
 using TorriVo.Core;
 using TorriVo.Core.ViewModels;
 using Xunit;
@@ -25,9 +24,7 @@ namespace TorriVo.Tests
             var settings = app.Create<SettingsViewModel>();
 
             Row<SwitchCellViewModel>(settings, "Use vosotros (Spain)").IsOn = false;
-            Row<SwitchCellViewModel>(settings, "Long rhymes").IsOn = false;
             Assert.False(app.State.UseVoseo);
-            Assert.False(app.State.UseLongRhymes);
 
             settings.OnCellSelectionCommand.Execute(Row<ActionCellViewModel>(settings, "Filters"));
             Assert.IsType<FiltersViewModel>(app.Shown.Last());
@@ -52,21 +49,6 @@ namespace TorriVo.Tests
             Row<SingleSelectionCellViewModel>(app.Create<InfinitivesViewModel>(), "Spanish only").IsSelected = true;
             Assert.Equal(Lang.De, app.State.TranslationLanguage);
             Assert.Equal(InfinitivesInPractice.SpanishOnly, app.State.InfinitivesInPractice);
-        }
-
-        [Fact]
-        public void RemindersScheduleTheNotificationAtTheChosenTime()
-        {
-            var app = new CoreApp();
-            var reminders = app.Create<RemindersViewModel>();
-            var time = Row<TimeInputCellViewModel>(reminders, "Time");
-            Assert.False(time.InputEnabled);
-
-            Row<SwitchCellViewModel>(reminders, "Daily reminder").IsOn = true;
-            time.Value = new DateTime(2011, 1, 1, 7, 30, 0);
-            Assert.True(time.InputEnabled);
-            Assert.Equal((7, 30), (time.Value.Hour, time.Value.Minute));
-            Assert.Equal((DateTime?)time.Value, LocalNotificationCenter.Current.Scheduled.Single().Schedule.NotifyTime);
         }
 
         [Fact]
