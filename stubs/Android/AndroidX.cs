@@ -55,8 +55,8 @@ namespace AndroidX.AppCompat.App
         public ActionBar SupportActionBar => _supportActionBar ??= new ActionBar { Title = Attribute?.Label };
 
         /// <summary>
-        /// The options menu as the activity and its fragments last built it; rebuilt, as Android
-        /// does on the next frame, after InvalidateOptionsMenu.
+        /// The options menu as the fragments last built it; rebuilt, as Android does on the next
+        /// frame, after InvalidateOptionsMenu.
         /// </summary>
         public IMenu OptionsMenu
         {
@@ -76,7 +76,6 @@ namespace AndroidX.AppCompat.App
             var fragments = SupportFragmentManager.MenuFragments;
             foreach (var fragment in _menuFragments.Except(fragments))
                 fragment.OnDestroyOptionsMenu();
-            OnCreateOptionsMenu(menu);
             foreach (var fragment in fragments)
                 fragment.OnCreateOptionsMenu(menu, MenuInflater);
             _menuFragments = fragments;
@@ -85,11 +84,11 @@ namespace AndroidX.AppCompat.App
 
         /// <summary>
         /// A tapped options menu item (or the action bar's up button, item id Android.Resource.Id.Home)
-        /// goes to the activity, then to the fragments. No activity here names a parent activity, so
-        /// there is no up navigation beyond that.
+        /// goes to the fragments: the app's activities add no menu items of their own. No activity
+        /// here names a parent activity, so there is no up navigation beyond that.
         /// </summary>
         public bool OnMenuItemSelected(int featureId, IMenuItem item)
-            => OnOptionsItemSelected(item) || SupportFragmentManager.MenuFragments.Any(fragment => fragment.OnOptionsItemSelected(item));
+            => SupportFragmentManager.MenuFragments.Any(fragment => fragment.OnOptionsItemSelected(item));
 
         /// <summary>
         /// Back pops the fragment back stack while it has entries, else finishes the activity.
@@ -155,8 +154,9 @@ namespace AndroidX.AppCompat.Widget
         {
         }
 
-        public ColorStateList ThumbTintList { get; set; }
-        public ColorStateList TrackTintList { get; set; }
+        // Nothing is drawn here and nothing reads the tints back, so they are not kept.
+        public ColorStateList ThumbTintList { set { } }
+        public ColorStateList TrackTintList { set { } }
     }
 
     public class AppCompatRadioButton : RadioButton
@@ -225,8 +225,9 @@ namespace AndroidX.ConstraintLayout.Widget
             {
             }
 
-            public float GuidePercent { get; set; }
-            public float VerticalBias { get; set; } = 0.5f;
+            // Children fill the layout whatever their guide percent or bias, so neither is kept.
+            public float GuidePercent { set { } }
+            public float VerticalBias { set { } }
             public float MatchConstraintPercentHeight { get; set; } = 1;
         }
     }

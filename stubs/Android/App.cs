@@ -1,6 +1,7 @@
 // Stand-in for Android.App: the application, activities and their lifecycle, dialogs, and the
 // device screen (DeviceScreen) that keeps the running activities and the shown dialogs, lays the
-// current activity's views out and draws them, for the device stand-in to read and drive.
+// current activity's views out and draws them, for the device stand-in to read and drive. Also
+// defines Android.Content.DialogButtonType, the dialogs' button numbers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,8 +67,6 @@ namespace Android.App
 
         public Window Window { get; }
 
-        public bool IsFinishing { get; private set; }
-
         public MenuInflater MenuInflater => new MenuInflater(this);
 
         internal ActivityAttribute Attribute => GetType().GetCustomAttribute<ActivityAttribute>();
@@ -85,11 +84,7 @@ namespace Android.App
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            DeviceScreen.Finish(this);
-        }
+        public void Finish() => DeviceScreen.Finish(this);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -104,10 +99,6 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
         public virtual void OnBackPressed() => Finish();
-
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
         /// <summary>
         /// Runs the lifecycle calls between the current state and the given one, in Android's order.
@@ -234,7 +225,7 @@ namespace Android.App
             var button = new Button(Context) { Text = text };
             button.Click += (sender, e) =>
             {
-                handler?.Invoke(this, new DialogClickEventArgs((int)which));
+                handler?.Invoke(this, new DialogClickEventArgs());
                 Dismiss();
             };
             _buttons[(int)which] = button;
@@ -286,7 +277,7 @@ namespace Android.App
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
             UpdateTime(hourOfDay, minute);
-            SetButton(DialogButtonType.Positive, "OK", (sender, e) => listener.OnTimeSet(new TimePicker(context) { Hour = Hour, Minute = Minute }, Hour, Minute));
+            SetButton(DialogButtonType.Positive, "OK", (sender, e) => listener.OnTimeSet(new TimePicker(context), Hour, Minute));
             SetButton(DialogButtonType.Negative, "Cancel", null);
         }
 

@@ -19,7 +19,6 @@ namespace Android
         {
             public const int StateChecked = 16842912;
             public const int StateEnabled = 16842910;
-            public const int StateSelected = 16842913;
         }
 
         public sealed class Id
@@ -60,11 +59,11 @@ namespace Android.Content
         public void StartActivity(Type type) => DeviceScreen.Launch((Activity)Activator.CreateInstance(type));
     }
 
+    /// <summary>
+    /// Each button has its own handler in the app, so the event does not say which was pressed.
+    /// </summary>
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) => Which = which;
-
-        public int Which { get; }
     }
 }
 
@@ -80,10 +79,11 @@ namespace Android.Content.PM
         UserPortrait = 12
     }
 
+    /// <summary>
+    /// Only named as the type of the permission results, which this device never delivers.
+    /// </summary>
     public enum Permission
     {
-        Denied = -1,
-        Granted = 0
     }
 }
 
@@ -94,8 +94,7 @@ namespace Android.Content.Res
     {
         TypeNormal = 1,
         NightNo = 16,
-        NightYes = 32,
-        NightMask = 48
+        NightYes = 32
     }
 
     public class Configuration : Java.Lang.Object
@@ -191,7 +190,6 @@ namespace Android.Util
     public enum ComplexUnitType
     {
         Px = 0,
-        Dip = 1,
         Sp = 2
     }
 }

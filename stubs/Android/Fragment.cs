@@ -39,15 +39,11 @@ namespace AndroidX.Fragment.App
             }
         }
 
-        public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
-        public virtual void OnStop() { }
         public virtual void OnDestroyView() { }
-        public virtual void OnDestroy() { }
 
         [Obsolete("deprecated")] public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         [Obsolete("deprecated")] public virtual void OnDestroyOptionsMenu() { }
@@ -66,7 +62,6 @@ namespace AndroidX.Fragment.App
             if (View == null)
                 return;
             container?.AddView(View);
-            OnViewCreated(View, null);
         }
 
         internal virtual void PerformStart() => OnStart();
@@ -78,11 +73,7 @@ namespace AndroidX.Fragment.App
             View = null;
         }
 
-        internal void PerformDestroy()
-        {
-            OnDestroy();
-            Activity = null;
-        }
+        internal void PerformDestroy() => Activity = null;
     }
 
     /// <summary>
@@ -307,7 +298,6 @@ namespace AndroidX.Fragment.App
                     case Fragment.CreatedState:
                         fragment.Attach(_activity);
                         fragment.ParentFragmentManager = this;
-                        fragment.OnCreate(null);
                         break;
                     case Fragment.ViewCreatedState: fragment.PerformCreateView(); break;
                     case Fragment.StartedState: fragment.PerformStart(); break;
@@ -319,7 +309,6 @@ namespace AndroidX.Fragment.App
                 switch (fragment.State--)
                 {
                     case Fragment.ResumedState: fragment.OnPause(); break;
-                    case Fragment.StartedState: fragment.OnStop(); break;
                     case Fragment.ViewCreatedState: fragment.PerformDestroyView(); break;
                     case Fragment.CreatedState: fragment.PerformDestroy(); break;
                 }

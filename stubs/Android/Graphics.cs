@@ -16,7 +16,6 @@ namespace Android.Graphics
 
         public Color(int r, int g, int b, int a = 255) => _argb = (a << 24) | ((r & 255) << 16) | ((g & 255) << 8) | (b & 255);
 
-        public byte A => (byte)(_argb >> 24);
         public byte R => (byte)(_argb >> 16);
         public byte G => (byte)(_argb >> 8);
         public byte B => (byte)_argb;
@@ -32,16 +31,12 @@ namespace Android.Graphics
     public enum PaintFlags
     {
         AntiAlias = 1,
-        UnderlineText = 8,
         StrikeThruText = 16
     }
 
     public enum TypefaceStyle
     {
-        Normal,
-        Bold,
-        Italic,
-        BoldItalic
+        Normal
     }
 
     public class Typeface : Java.Lang.Object
@@ -66,10 +61,13 @@ namespace Android.Graphics
         {
         }
 
-        public Paint(PaintFlags flags) => AntiAlias = flags.HasFlag(PaintFlags.AntiAlias);
+        public Paint(PaintFlags flags)
+        {
+        }
 
-        public Color Color { get; set; }
-        public bool AntiAlias { get; set; }
+        // Nothing is rendered, so the colour and anti-aliasing (also from the flags) are not kept.
+        public Color Color { set { } }
+        public bool AntiAlias { set { } }
         public float TextSize { get; set; } = 12;
 
         /// <summary>
@@ -151,24 +149,19 @@ namespace Android.Graphics
     }
 
     /// <summary>
-    /// Only the size of an image is kept; nothing decodes or draws pixels here.
+    /// Nothing decodes or draws pixels here and nothing reads a bitmap's size, so it keeps nothing.
     /// </summary>
     public class Bitmap : Java.Lang.Object
     {
-        internal Bitmap(int width, int height)
+        private Bitmap()
         {
-            Width = width;
-            Height = height;
         }
-
-        public int Width { get; }
-        public int Height { get; }
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             if (dstWidth <= 0 || dstHeight <= 0)
                 throw new ArgumentException("width and height must be > 0");
-            return new Bitmap(dstWidth, dstHeight);
+            return new Bitmap();
         }
     }
 
@@ -176,9 +169,7 @@ namespace Android.Graphics
     {
         public enum TileMode
         {
-            Clamp,
-            Repeat,
-            Mirror
+            Repeat = 1
         }
     }
 }
@@ -214,12 +205,11 @@ namespace Android.Graphics.Drawables
         public abstract void Draw(Canvas canvas);
     }
 
+    /// <summary>
+    /// Nothing is rendered and nothing reads the colour back, so it is not kept.
+    /// </summary>
     public class ColorDrawable : Drawable
     {
-        public ColorDrawable(Color color) => Color = color;
-
-        public Color Color { get; }
-
         public override void Draw(Canvas canvas)
         {
         }

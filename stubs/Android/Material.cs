@@ -26,8 +26,10 @@ namespace Google.Android.Material.Navigation
         public IMenu Menu => _menu;
 
         public int ItemIconSize { get; set; } = (int)(24 * Resources.System.DisplayMetrics.Density);
-        public ColorStateList ItemIconTintList { get; set; }
-        public ColorStateList ItemTextColor { get; set; }
+
+        // Nothing is drawn here and nothing reads the colours back, so they are not kept.
+        public ColorStateList ItemIconTintList { set { } }
+        public ColorStateList ItemTextColor { set { } }
 
         /// <summary>
         /// The item views: one label per menu item, as built when first asked for.
@@ -115,11 +117,12 @@ namespace Google.Android.Material.Tabs
         {
         }
 
-        public int TabMode { get; set; } = ModeFixed;
+        /// <summary>
+        /// Tabs are not laid out here, so the mode is not kept.
+        /// </summary>
+        public int TabMode { set { } }
 
         public int SelectedTabPosition => _selectedTab?.Position ?? -1;
-
-        public ColorStateList TabTextColors { get; private set; }
 
         public event EventHandler<TabSelectedEventArgs> TabSelected;
 
@@ -146,14 +149,15 @@ namespace Google.Android.Material.Tabs
         }
 
         /// <summary>
-        /// The indicator is only drawn, and nothing is drawn here.
+        /// The indicator and the tab texts are only drawn, and nothing is drawn here.
         /// </summary>
         public void SetSelectedTabIndicatorColor(int color)
         {
         }
 
         public void SetTabTextColors(int normalColor, int selectedColor)
-            => TabTextColors = new ColorStateList(new[] { new[] { global::Android.Resource.Attribute.StateSelected }, new int[0] }, new[] { selectedColor, normalColor });
+        {
+        }
 
         public class Tab : Java.Lang.Object
         {

@@ -145,7 +145,10 @@ namespace AndroidX.RecyclerView.Widget
 
             public View ItemView { get; }
 
-            public bool IsRecyclable { get; set; } = true;
+            /// <summary>
+            /// Rows are never recycled here, so this is not kept.
+            /// </summary>
+            public bool IsRecyclable { set { } }
 
             public int AdapterPosition { get; internal set; }
 
@@ -187,7 +190,10 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        public int Orientation { get; set; } = Vertical;
+        /// <summary>
+        /// Rows always go top to bottom here, so this is not kept.
+        /// </summary>
+        public int Orientation { set { } }
 
         private int _firstVisiblePosition;
 

@@ -1,5 +1,7 @@
-// Stand-in for Android.Views: the view tree (ids, properties kept as set, click and touch events,
-// a plain layout pass that gives every view bounds), menus and the soft keyboard service.
+// Stand-in for Android.Views: the view tree (ids, properties kept as set where they are read back,
+// click and touch events, a plain layout pass that gives every view bounds), menus and the soft
+// keyboard service; also for the animation types (Android.Views.Animations, Android.Animation),
+// which nothing animates.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,9 +74,12 @@ namespace Android.Views
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; }
-        public float Alpha { get; set; } = 1;
+
+        // Nothing is drawn here and nothing reads these two back, so they are not kept.
+        public float Alpha { set { } }
+        public ColorStateList BackgroundTintList { set { } }
+
         public Drawable Background { get; set; }
-        public ColorStateList BackgroundTintList { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
         public int PaddingLeft { get; private set; }
@@ -121,7 +126,7 @@ namespace Android.Views
             return _click != null;
         }
 
-        public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+        public void SetBackgroundColor(Color color) => Background = new ColorDrawable();
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -152,28 +157,18 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Sizes the background to the view and draws it, then the view's own content.
+        /// Sizes the background to the view and draws it.
         /// </summary>
         public virtual void Draw(Canvas canvas)
         {
             canvas.CurrentView = this;
             Background?.SetBounds(0, 0, Width, Height);
             Background?.Draw(canvas);
-            OnDraw(canvas);
-        }
-
-        protected virtual void OnDraw(Canvas canvas)
-        {
         }
 
         internal virtual void DispatchGlobalLayout() => _viewTreeObserver?.DispatchOnGlobalLayout();
 
-        protected bool RaiseTouch(MotionEvent e)
-        {
-            var args = new TouchEventArgs(e);
-            Touch?.Invoke(this, args);
-            return args.Handled;
-        }
+        protected void RaiseTouch(MotionEvent e) => Touch?.Invoke(this, new TouchEventArgs(e));
 
         public class TouchEventArgs : EventArgs
         {
@@ -181,7 +176,10 @@ namespace Android.Views
 
             public MotionEvent Event { get; }
 
-            public bool Handled { get; set; } = true;
+            /// <summary>
+            /// The list passes every touch on to its ItemTouchHelper anyway, so this is not kept.
+            /// </summary>
+            public bool Handled { set { } }
         }
     }
 
@@ -254,13 +252,11 @@ namespace Android.Views
             public const int MatchParent = -1;
             public const int WrapContent = -2;
 
-            public LayoutParams(int width, int height)
-            {
-                Width = width;
-                Height = height;
-            }
+            /// <summary>
+            /// Every child fills its parent's width here, so the width is not kept.
+            /// </summary>
+            public LayoutParams(int width, int height) => Height = height;
 
-            public int Width { get; set; }
             public int Height { get; set; }
         }
 
@@ -270,17 +266,11 @@ namespace Android.Views
             {
             }
 
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
-
+            /// <summary>
+            /// Children fill their parent here, so margins are not kept.
+            /// </summary>
             public void SetMargins(int left, int top, int right, int bottom)
             {
-                LeftMargin = left;
-                TopMargin = top;
-                RightMargin = right;
-                BottomMargin = bottom;
             }
         }
     }

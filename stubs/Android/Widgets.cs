@@ -1,5 +1,6 @@
-// Stand-in for Android.Widget: text, buttons, images and plain layouts. Widgets keep what is set on
-// them and raise their events when the device delivers input (PerformClick, Text, OnEditorAction).
+// Stand-in for Android.Widget: text, buttons, images and plain layouts; also for Android.Text spans
+// and ImeAction. Widgets keep what is set on them and read back, and raise their events when the
+// device delivers input (PerformClick, Text, OnEditorAction).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +34,11 @@ namespace Android.Widget
         {
         }
 
-        public int Progress { get; set; }
+        /// <summary>
+        /// Nothing reads the progress back, so it is not kept.
+        /// </summary>
+        public int Progress { set { } }
+
         public int Max { get; set; } = 100;
     }
 
@@ -66,9 +71,11 @@ namespace Android.Widget
         /// </summary>
         public IEditable EditableText => _text;
 
-        public ColorStateList TextColors { get; private set; }
-        public Typeface Typeface { get; private set; }
-        public GravityFlags Gravity { get; set; }
+        /// <summary>
+        /// Nothing here lays text out, so the gravity is not kept.
+        /// </summary>
+        public GravityFlags Gravity { set { } }
+
         public PaintFlags PaintFlags { get; set; }
 
         /// <summary>
@@ -87,25 +94,30 @@ namespace Android.Widget
         public void SetTextSize(ComplexUnitType unit, float size)
             => _textSize = unit == ComplexUnitType.Px ? size : size * Resources.System.DisplayMetrics.Density;
 
-        public void SetTextColor(Color color) => TextColors = ColorStateList.ValueOf(color);
+        /// <summary>
+        /// Text is not drawn here and nothing reads its colour or font back, so neither is kept.
+        /// </summary>
+        public void SetTextColor(Color color)
+        {
+        }
 
-        public void SetTextColor(ColorStateList colors) => TextColors = colors;
+        public void SetTextColor(ColorStateList colors)
+        {
+        }
 
-        public void SetTypeface(Typeface typeface, TypefaceStyle style) => Typeface = typeface;
+        public void SetTypeface(Typeface typeface, TypefaceStyle style)
+        {
+        }
 
         /// <summary>
-        /// The keyboard's action key (Done, Go, Search...) pressed in this field.
+        /// The keyboard's action key pressed in this field. The app's handlers do not ask which key
+        /// it was, so the event does not carry it.
         /// </summary>
         public void OnEditorAction(ImeAction actionCode)
-            => EditorAction?.Invoke(this, new EditorActionEventArgs(actionCode));
+            => EditorAction?.Invoke(this, new EditorActionEventArgs());
 
         public class EditorActionEventArgs : EventArgs
         {
-            public EditorActionEventArgs(ImeAction actionId) => ActionId = actionId;
-
-            public ImeAction ActionId { get; }
-
-            public bool Handled { get; set; } = true;
         }
     }
 
@@ -116,9 +128,12 @@ namespace Android.Widget
             Clickable = true;
         }
 
-        public int SelectionStart { get; private set; }
-
-        public void SetSelection(int index) => SelectionStart = index;
+        /// <summary>
+        /// There is no cursor here, so the selection is not kept.
+        /// </summary>
+        public void SetSelection(int index)
+        {
+        }
     }
 
     public class Button : TextView
@@ -148,11 +163,14 @@ namespace Android.Widget
                 if (_checked == value)
                     return;
                 _checked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
-        public ColorStateList ButtonTintList { get; set; }
+        /// <summary>
+        /// Nothing is drawn here and nothing reads the tint back, so it is not kept.
+        /// </summary>
+        public ColorStateList ButtonTintList { set { } }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -167,11 +185,11 @@ namespace Android.Widget
             return base.PerformClick();
         }
 
+        /// <summary>
+        /// The app's handlers read Checked from the button, so the event does not carry it.
+        /// </summary>
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked) => IsChecked = isChecked;
-
-            public bool IsChecked { get; }
         }
     }
 
@@ -215,14 +233,14 @@ namespace Android.Widget
         }
     }
 
+    /// <summary>
+    /// The listener gets the picked time as arguments, so the picker view does not keep it.
+    /// </summary>
     public class TimePicker : FrameLayout
     {
         public TimePicker(Context context) : base(context)
         {
         }
-
-        public int Hour { get; set; }
-        public int Minute { get; set; }
     }
 }
 
@@ -281,11 +299,6 @@ namespace Android.Views.InputMethods
 {
     public enum ImeAction
     {
-        None = 1,
-        Go = 2,
-        Search = 3,
-        Send = 4,
-        Next = 5,
         Done = 6
     }
 }

@@ -67,9 +67,8 @@ namespace Microsoft.Maui.Devices
 
     public enum DeviceType
     {
-        Unknown,
-        Physical,
-        Virtual
+        Physical = 1,
+        Virtual = 2
     }
 
     public static class DeviceInfo

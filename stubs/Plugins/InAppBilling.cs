@@ -9,17 +9,18 @@ namespace Plugin.InAppBilling
 {
     public enum ItemType
     {
-        InAppPurchase,
-        Subscription
+        InAppPurchase
     }
 
+    /// <summary>
+    /// The values keep their numbers, so the default (0) stays no state: a purchase left unset is
+    /// never taken as bought.
+    /// </summary>
     public enum PurchaseState
     {
-        Unknown,
-        Purchased,
-        Canceled,
-        Restored,
-        PaymentPending
+        Purchased = 1,
+        Restored = 3,
+        PaymentPending = 4
     }
 
     public enum PurchaseError
@@ -33,8 +34,7 @@ namespace Plugin.InAppBilling
         UserCancelled,
         InvalidProduct,
         ItemUnavailable,
-        ServiceUnavailable,
-        GeneralError
+        ServiceUnavailable
     }
 
     public class InAppBillingPurchaseException : Exception
@@ -45,9 +45,6 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingProduct
     {
-        public string ProductId { get; set; }
-        public string Name { get; set; }
-        public string Description { get; set; }
         public string LocalizedPrice { get; set; }
     }
 
@@ -59,24 +56,14 @@ namespace Plugin.InAppBilling
         public bool? IsAcknowledged { get; set; }
     }
 
-    public interface IInAppBilling
-    {
-        Task<bool> ConnectAsync();
-        Task DisconnectAsync();
-        Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, string[] productIds);
-        Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType);
-        Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType);
-        Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(string[] transactionIdentifiers);
-    }
-
-    public class InAppBillingImplementation : IInAppBilling
+    public class InAppBillingImplementation
     {
         public Task<bool> ConnectAsync() => Task.FromResult(true);
 
         public Task DisconnectAsync() => Task.CompletedTask;
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, string[] productIds)
-            => Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, Name = id, LocalizedPrice = "€4.99" }));
+            => Task.FromResult(productIds.Select(_ => new InAppBillingProduct { LocalizedPrice = "€4.99" }));
 
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType)
             => throw new InAppBillingPurchaseException(PurchaseError.UserCancelled);

@@ -7,9 +7,7 @@ namespace Plugin.LocalNotification
 {
     public enum NotificationRepeat
     {
-        No,
-        Daily,
-        Weekly
+        Daily = 1
     }
 
     public class NotificationRequestSchedule
@@ -22,7 +20,6 @@ namespace Plugin.LocalNotification
     {
         public int NotificationId { get; set; }
         public string Title { get; set; }
-        public string Description { get; set; }
         public NotificationRequestSchedule Schedule { get; set; } = new NotificationRequestSchedule();
     }
 

@@ -13,9 +13,7 @@ namespace Plugin.StoreReview.Abstractions
 
     public enum ReviewStatus
     {
-        Unknown,
-        Succeeded,
-        Error
+        Error = 2
     }
 }
 

@@ -8,7 +8,6 @@ namespace MvvmCross.Commands
     public interface IMvxCommand : ICommand
     {
         void Execute();
-        bool CanExecute();
     }
 
     public interface IMvxAsyncCommand : IMvxCommand
@@ -21,7 +20,6 @@ namespace MvvmCross.Commands
         private readonly Action _execute;
         public MvxCommand(Action execute) => _execute = execute;
         public event EventHandler CanExecuteChanged { add { } remove { } }
-        public bool CanExecute() => true;
         public bool CanExecute(object parameter) => true;
         public void Execute() => _execute();
         public void Execute(object parameter) => _execute();
@@ -32,7 +30,6 @@ namespace MvvmCross.Commands
         private readonly Action<T> _execute;
         public MvxCommand(Action<T> execute) => _execute = execute;
         public event EventHandler CanExecuteChanged { add { } remove { } }
-        public bool CanExecute() => true;
         public bool CanExecute(object parameter) => true;
         public void Execute() => _execute(default);
         public void Execute(object parameter) => _execute((T)parameter);
@@ -43,7 +40,6 @@ namespace MvvmCross.Commands
         private readonly Func<Task> _execute;
         public MvxAsyncCommand(Func<Task> execute) => _execute = execute;
         public event EventHandler CanExecuteChanged { add { } remove { } }
-        public bool CanExecute() => true;
         public bool CanExecute(object parameter) => true;
         public void Execute() => _ = ExecuteAsync();
         public void Execute(object parameter) => Execute();

@@ -40,15 +40,15 @@ namespace MvvmCross.Presenters
 
 namespace MvvmCross.Navigation.EventArguments
 {
+    /// <summary>
+    /// The app's handlers only need to know that a navigation happened, so nothing more is carried.
+    /// </summary>
     public interface IMvxNavigateEventArgs
     {
-        IMvxViewModel ViewModel { get; }
     }
 
     public class MvxNavigateEventArgs : EventArgs, IMvxNavigateEventArgs
     {
-        public MvxNavigateEventArgs(IMvxViewModel viewModel) => ViewModel = viewModel;
-        public IMvxViewModel ViewModel { get; }
     }
 }
 
@@ -65,8 +65,8 @@ namespace MvvmCross.Navigation
     }
 
     /// <summary>
-    /// Builds the view model through the IoC container, runs Prepare and Initialize, then asks the
-    /// presenter to show it.
+    /// Builds the view model through the IoC container, prepares it with its parameter if it takes
+    /// one, runs Initialize, then asks the presenter to show it.
     /// </summary>
     public class MvxNavigationService : IMvxNavigationService
     {
@@ -92,10 +92,9 @@ namespace MvvmCross.Navigation
 
         private async Task<bool> Show(IMvxViewModel viewModel)
         {
-            viewModel.Prepare();
             await viewModel.Initialize();
             var shown = await Presenter.Show(new MvxViewModelRequest(viewModel.GetType()) { ViewModelInstance = viewModel });
-            DidNavigate?.Invoke(this, new MvxNavigateEventArgs(viewModel));
+            DidNavigate?.Invoke(this, new MvxNavigateEventArgs());
             return shown;
         }
 

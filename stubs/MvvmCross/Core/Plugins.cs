@@ -1,51 +1,33 @@
 // Stand-in for MvvmCross's Messenger and ResxLocalization plugins and its value converters.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Resources;
 
 namespace MvvmCross.Plugin.Messenger
 {
+    /// <summary>
+    /// Nothing reads a message's sender, so it is not kept.
+    /// </summary>
     public abstract class MvxMessage
     {
-        protected MvxMessage(object sender) => Sender = sender;
-        public object Sender { get; }
-    }
-
-    public sealed class MvxSubscriptionToken
-    {
+        protected MvxMessage(object sender)
+        {
+        }
     }
 
     public interface IMvxMessenger
     {
-        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
 
     public class MvxMessengerHub : IMvxMessenger
     {
-        private readonly List<(Type type, Action<MvxMessage> action)> _subscriptions = new List<(Type, Action<MvxMessage>)>();
-
-        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
-        {
-            _subscriptions.Add((typeof(TMessage), message => deliveryAction((TMessage)message)));
-            return new MvxSubscriptionToken();
-        }
-
+        /// <summary>
+        /// Nothing in the app subscribes, so a message has no one to go to.
+        /// </summary>
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
         {
-            foreach (var subscription in _subscriptions.Where(s => s.type.IsInstanceOfType(message)).ToList())
-                subscription.action(message);
         }
-    }
-}
-
-namespace MvvmCross.Localization
-{
-    public interface IMvxTextProvider
-    {
-        string GetText(string namespaceKey, string typeKey, string name);
     }
 }
 
@@ -54,7 +36,7 @@ namespace MvvmCross.Plugin.ResxLocalization
     /// <summary>
     /// Reads the text named "typeKey.name" from the resx resources it is given.
     /// </summary>
-    public class MvxResxTextProvider : MvvmCross.Localization.IMvxTextProvider
+    public class MvxResxTextProvider
     {
         private readonly ResourceManager _resourceManager;
 

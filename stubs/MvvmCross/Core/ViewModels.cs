@@ -37,7 +37,6 @@ namespace MvvmCross.ViewModels
 
     public interface IMvxViewModel : INotifyPropertyChanged
     {
-        void Prepare();
         Task Initialize();
         void ViewAppearing();
     }
@@ -49,7 +48,6 @@ namespace MvvmCross.ViewModels
 
     public abstract class MvxViewModel : MvxNotifyPropertyChanged, IMvxViewModel
     {
-        public virtual void Prepare() { }
         public virtual Task Initialize() => Task.CompletedTask;
         public virtual void ViewAppearing() { }
     }

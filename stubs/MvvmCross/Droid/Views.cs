@@ -96,12 +96,11 @@ namespace MvvmCross.Platforms.Android.Views
         }
 
         /// <summary>
-        /// Built by the IoC container, prepared and initialized, as the navigation service would.
+        /// Built by the IoC container and initialized, as the navigation service would.
         /// </summary>
         internal override IMvxViewModel LoadViewModel()
         {
             var viewModel = Mvx.IoCProvider.IoCConstruct<TViewModel>();
-            viewModel.Prepare();
             viewModel.Initialize();
             return viewModel;
         }
