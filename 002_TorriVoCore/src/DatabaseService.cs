@@ -265,9 +265,8 @@ namespace TorriVo.Core
             }
             else
             {
-                // Lowering to 0 here stores a value that the increase branch then treats as
-                // excluded.
-                if (health.Value > 0)
+                // Practice lowers health to kMin and no further: 0 marks an excluded form.
+                if (health.Value > VerbFormHealth.kMin)
                 {
                     health.Value--;
                     _savedData.InsertOrReplace(health);

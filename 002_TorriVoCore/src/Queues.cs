@@ -6,7 +6,7 @@ namespace TorriVo.Core
     /// <summary>
     /// The spaced-repetition queue of verb forms to practise, and the queue of rhyme groups.
     /// Health counts how much a form still needs practice: 7 is the weakest, 1 the best known, 0
-    /// learned or excluded. A form is due once (7 - health) time steps have passed since its last
+    /// excluded. A form is due once (7 - health) time steps have passed since its last
     /// change, so weak forms come back soon and well known ones wait up to 108 hours.
     /// </summary>
     public class Queues

@@ -31,6 +31,11 @@ namespace TorriVo.Tests
             Assert.Equal(answer, record.VerbForm);
             Assert.Equal(VerbFormHealth.kDefault + 1u, record.NewHealth);
             Assert.NotEqual(formId, app.State.Queues.CurrentVerbFormId);
+
+            // Correct answers lower health to kMin and no further, so the form is never excluded.
+            for (var i = 0; i < VerbFormHealth.kMax; i++)
+                app.State.ModifyVerbFormHealth(formId, false);
+            Assert.Equal((uint)VerbFormHealth.kMin, app.State.HealthForVerbForm(formId).Value);
         }
 
         [Fact]

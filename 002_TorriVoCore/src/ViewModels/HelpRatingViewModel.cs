@@ -19,7 +19,7 @@ namespace TorriVo.Core.ViewModels
 
         /// <summary>
         /// Row i of the view fills i + 1 half boxes, as the history's stars fill 8 - health, so
-        /// the rows run from health 7 (weakest) down to health 0 (learned or excluded).
+        /// the rows run from health 7 (weakest) down to health 0 (excluded).
         /// </summary>
         public List<string> Intervals => Enumerable.Range(0, VerbFormHealth.kMax + 1)
             .Select(row => Tools.GetText(this, "health" + (VerbFormHealth.kMax - row)))

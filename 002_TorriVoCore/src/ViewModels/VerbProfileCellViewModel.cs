@@ -39,7 +39,7 @@ namespace TorriVo.Core.ViewModels
         public bool CanBeExcluded { get; }
 
         /// <summary>
-        /// Health 0 reads as excluded, whether the learner excluded the form or learned it.
+        /// Health 0 marks a form the learner excluded; practice stops at health 1.
         /// </summary>
         public bool IsExcluded
         {
