@@ -28,6 +28,9 @@ namespace TorriVo.Droid
 
         public void SetViewModel(SingleSelectionCellViewModel viewModel)
         {
+            // The view model bound before lets go of this holder.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
             _text.Text = _viewModel.Label;
 
@@ -84,6 +87,7 @@ namespace TorriVo.Droid
             {
                 _theme.StyleChanged -= OnThemeStyleChanged;
                 _radioBtn.CheckedChange -= OnCheckedChange;
+                _viewModel.PropertyChanged -= OnPropertyChanged;
                 _text.Dispose();
                 _radioBtn.Dispose();
             }

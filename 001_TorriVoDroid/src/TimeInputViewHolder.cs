@@ -41,6 +41,9 @@ namespace TorriVo.Droid
 
         public void SetViewModel(TimeInputCellViewModel viewModel)
         {
+            // The view model bound before lets go of this holder.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
             _text.Text = _viewModel.Label;
             UpdateValue();

@@ -14,9 +14,9 @@ namespace TorriVo.Droid
 
         public static TimePickerView NewInstance(TimeInputCellViewModel timeInputViewModel)
         {
-            // The view model is held in a field, not in arguments, so a dialog recreated by the
-            // system after a configuration change has no view model.
-            return new TimePickerView { _timeInputViewModel = timeInputViewModel };
+            // The view model is held in a field, not in arguments; the instance is retained so a
+            // configuration change keeps it, and with it the view model.
+            return new TimePickerView { _timeInputViewModel = timeInputViewModel, RetainInstance = true };
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)

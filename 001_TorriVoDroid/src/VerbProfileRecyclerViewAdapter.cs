@@ -165,6 +165,9 @@ namespace TorriVo.Droid
 
             public void SetViewModel(VerbProfileCellViewModel viewModel)
             {
+                // The view model bound before lets go of this holder.
+                if (_viewModel != null)
+                    _viewModel.ExclusionChanged -= OnExclusionChanged;
                 _viewModel = viewModel;
                 Pronoun.Text = _viewModel.PronounLabel;
                 Conjugation.Text = _viewModel.ConjugatedVerb;

@@ -98,7 +98,10 @@ namespace TorriVo.Droid
             _recyclerView.SetLayoutManager(_linearLayoutManager);
 
             // Needs the adapter set first, because swipe callbacks resolve positions through it.
-            SetupSwipeController();
+            // A view that is started again keeps the swipe handling of its first start; a second
+            // set would toggle a form twice on one press.
+            if (_recyclerView.ItemDecorationCount == 0)
+                SetupSwipeController();
 
             ScrollToVerb();
         }

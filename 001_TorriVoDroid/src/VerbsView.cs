@@ -71,14 +71,17 @@ namespace TorriVo.Droid
         {
             base.OnStart(); 
 
-            // Adapter and swipe handling are built in OnStart, so the list reflects the current
-            // view model each time the fragment becomes visible.
+            // The adapter is built in OnStart, so the list reflects the current view model each
+            // time the fragment becomes visible.
             _adapter = new VerbRecyclerViewAdapter(ViewModel);
             _adapter.OnItemClicked += OnVerbSelected;
 
             _recyclerView.SetAdapter(_adapter);
             _recyclerView.SetLayoutManager(new LinearLayoutManager(Activity) { Orientation = RecyclerView.Vertical });
-            SetupSwipeController();
+            // A view that is started again keeps the swipe handling of its first start; a second
+            // set would toggle a verb twice on one press.
+            if (_recyclerView.ItemDecorationCount == 0)
+                SetupSwipeController();
         }
 
         public override void OnResume()

@@ -39,6 +39,12 @@ namespace AndroidX.Fragment.App
             }
         }
 
+        /// <summary>
+        /// Kept by a configuration change instead of made anew; this device makes no such change.
+        /// </summary>
+        [Obsolete("deprecated")]
+        public bool RetainInstance { set { } }
+
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnStart() { }
         public virtual void OnResume() { }

@@ -52,6 +52,8 @@ namespace AndroidX.RecyclerView.Widget
 
         public void AddItemDecoration(ItemDecoration decor) => _itemDecorations.Add(decor);
 
+        public int ItemDecorationCount => _itemDecorations.Count;
+
         public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(holder => holder.AdapterPosition == position);
 
         /// <summary>

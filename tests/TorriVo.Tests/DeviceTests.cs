@@ -36,6 +36,11 @@ namespace TorriVo.Tests
         public void PracticeRevealAndRateWritesHistory()
         {
             var phone = Start();
+            // The empty label is on the History view again when it is made anew on the way back.
+            phone.Input("tap historyButton");
+            phone.Input("tap Rating levels");
+            Assert.Contains("No answers yet", phone.Input("back"));
+            phone.Input("back");
 
             var answer = Value(phone.Input("tap card"), "answer");
             Assert.NotEmpty(answer);
