@@ -28,7 +28,8 @@ namespace TorriVo.Droid
 
         public void SetViewModel(InputCellViewModel viewModel)
         {
-            // The view model bound before lets go of this holder.
+            // The view model bound before, or this one bound again, lets go of this holder, so
+            // each binding leaves one subscription.
             if (_viewModel != null)
                 _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
@@ -39,7 +40,6 @@ namespace TorriVo.Droid
             // Removing before adding keeps a single subscription if SetViewModel runs again.
             _input.EditorAction -= OnEditorAction;
             _input.EditorAction += OnEditorAction;
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel.PropertyChanged += OnPropertyChanged;
 
             _theme.StyleChanged -= OnThemeStyleChanged;

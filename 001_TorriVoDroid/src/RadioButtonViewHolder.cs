@@ -28,7 +28,8 @@ namespace TorriVo.Droid
 
         public void SetViewModel(SingleSelectionCellViewModel viewModel)
         {
-            // The view model bound before lets go of this holder.
+            // The view model bound before, or this one bound again, lets go of this holder, so
+            // each binding leaves one subscription.
             if (_viewModel != null)
                 _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
@@ -36,7 +37,6 @@ namespace TorriVo.Droid
 
             // All handlers come off before the stored state and colours are applied, so setting
             // Checked raises no write back, then each is attached once.
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _radioBtn.CheckedChange -= OnCheckedChange;
             _theme.StyleChanged -= OnThemeStyleChanged;
 

@@ -28,7 +28,8 @@ namespace TorriVo.Droid
 
         public void SetViewModel(SwitchCellViewModel viewModel)
         {
-            // The view model bound before lets go of this holder.
+            // The view model bound before, or this one bound again, lets go of this holder, so
+            // each binding leaves one subscription.
             if (_viewModel != null)
                 _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
@@ -40,9 +41,6 @@ namespace TorriVo.Droid
             _switch.Checked = _viewModel.IsOn;
             _switch.CheckedChange += OnCheckedChange;
 
-            // Removing before adding keeps a single subscription if SetViewModel is called more
-            // than once.
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _switch.Enabled = _viewModel.InputEnabled;
             _viewModel.PropertyChanged += OnPropertyChanged;
 

@@ -41,7 +41,8 @@ namespace TorriVo.Droid
 
         public void SetViewModel(TimeInputCellViewModel viewModel)
         {
-            // The view model bound before lets go of this holder.
+            // The view model bound before, or this one bound again, lets go of this holder, so
+            // each binding leaves one subscription.
             if (_viewModel != null)
                 _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
@@ -49,7 +50,6 @@ namespace TorriVo.Droid
             UpdateValue();
 
             // The picker writes the view model, so the row follows its changes.
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel.PropertyChanged += OnPropertyChanged;
 
             _theme.StyleChanged -= OnThemeStyleChanged;

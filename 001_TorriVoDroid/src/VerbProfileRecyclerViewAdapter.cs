@@ -165,7 +165,8 @@ namespace TorriVo.Droid
 
             public void SetViewModel(VerbProfileCellViewModel viewModel)
             {
-                // The view model bound before lets go of this holder.
+                // The view model bound before, or this one bound again, lets go of this holder, so
+                // each binding leaves one subscription.
                 if (_viewModel != null)
                     _viewModel.ExclusionChanged -= OnExclusionChanged;
                 _viewModel = viewModel;
@@ -174,7 +175,6 @@ namespace TorriVo.Droid
 
                 // Handlers are removed before adding so a recycled holder never subscribes twice.
                 _theme.StyleChanged -= OnThemeStyleChanged;
-                _viewModel.ExclusionChanged -= OnExclusionChanged;
 
                 // Styling is applied before resubscribing, so it reflects the view model just
                 // bound.
