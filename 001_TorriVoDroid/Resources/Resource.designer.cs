@@ -1,11 +1,10 @@
 namespace TorriVo.Droid
 {
     /// <summary>
-    /// The resource ids an Android build generates from Resources/, written by hand here. Some
-    /// files name a resource by its number (the fragment container 0x7f08022a, the row texts,
-    /// the settings row layouts 0x7f0b0034-0x7f0b003d), so those keep their numbers. Where the
-    /// files name one thing under several names, the names share one value, and the layout file
-    /// carries the first of them.
+    /// The resource ids an Android build generates from Resources/, written by hand here. The
+    /// fragment container, the row texts and the settings row layouts keep the numbers the app's
+    /// build gave them. Where the files name one layout under several names, the names share one
+    /// value, and the layout file carries the first of them.
     /// </summary>
     public partial class Resource
     {
@@ -29,7 +28,6 @@ namespace TorriVo.Droid
         public static partial class Id
         {
             public const int action_search = 0x7f080001;
-            public const int search = action_search;
             public const int answer = 0x7f080002;
             public const int answerInput = 0x7f080003;
             public const int background = 0x7f080004;
@@ -67,7 +65,6 @@ namespace TorriVo.Droid
             public const int pronounceButton = 0x7f080024;
             public const int rateHint = 0x7f080025;
             public const int recyclerView = 0x7f080026;
-            public const int RecyclerView = recyclerView;
             public const int restoreButton = 0x7f080027;
             public const int rhymeLines = 0x7f080028;
             public const int rhymes = 0x7f080029;
@@ -94,15 +91,12 @@ namespace TorriVo.Droid
             public const int verbName = 0x7f08003e;
             public const int verbs = 0x7f08003f;
             public const int verbTranslation = 0x7f080040;
-            // The radio button and switch of the settings rows (2131231150, 2131231265).
+            // The radio button and switch of the settings rows.
             public const int radioButton = 0x7f0801ae;
             public const int switchView = 0x7f080221;
-            // The fragment container every screen is presented into (2131231274).
+            // The fragment container every screen is presented into.
             public const int root_content = 0x7f08022a;
-            public const int main_content = root_content;
-            public const int content_frame = root_content;
-            public const int contentFrame = root_content;
-            // A row's label (2131231291) and a header or footer row's title (2131231308).
+            // A row's label and a header or footer row's title.
             public const int text = 0x7f08023b;
             public const int title = 0x7f08024c;
         }
@@ -126,7 +120,7 @@ namespace TorriVo.Droid
             public const int view_pro = 0x7f0b000e;
             public const int view_rhymes = 0x7f0b000f;
             public const int view_verb_profile = 0x7f0b0010;
-            // The table rows; ConfigurationRecyclerViewAdapter names them by number (2131427380-2131427389).
+            // The table rows of ConfigurationRecyclerViewAdapter.
             public const int row_empty_placeholder = 0x7f0b0034;
             public const int EmptyItem = row_empty_placeholder;
             public const int holder_section_footer = 0x7f0b0035;

@@ -10,15 +10,15 @@ namespace TorriVo.Droid
     /// </summary>
     public class ConfigurationRecyclerViewAdapter : SectionedRecyclerViewAdapter
     {
-        private const int HeaderPlaceholderLayout = 2131427380;
-        private const int FooterLayout = 2131427381;
-        private const int HeaderLayout = 2131427382;
-        private const int ActionLayout = 2131427383;
-        private const int InputLayout = 2131427385;
-        private const int ProLayout = 2131427386;
-        private const int RadioButtonLayout = 2131427387;
-        private const int SwitchLayout = 2131427388;
-        private const int TimeLayout = 2131427389;
+        private const int HeaderPlaceholderLayout = Resource.Layout.row_empty_placeholder;
+        private const int FooterLayout = Resource.Layout.holder_section_footer;
+        private const int HeaderLayout = Resource.Layout.holder_section_header;
+        private const int ActionLayout = Resource.Layout.holder_setting_action;
+        private const int InputLayout = Resource.Layout.holder_setting_input;
+        private const int ProLayout = Resource.Layout.holder_setting_pro;
+        private const int RadioButtonLayout = Resource.Layout.holder_setting_radio;
+        private const int SwitchLayout = Resource.Layout.SwitchCell;
+        private const int TimeLayout = Resource.Layout.holder_setting_time;
 
         public ConfigurationRecyclerViewAdapter(ITableViewModel viewModel) : base(viewModel)
         {

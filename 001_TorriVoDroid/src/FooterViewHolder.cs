@@ -15,7 +15,7 @@ namespace TorriVo.Droid
         public FooterViewHolder(View itemView, Theme theme) : base(itemView)
         {
             _itemView = itemView;
-            Title = itemView.FindViewById<TextView>(2131231308);
+            Title = itemView.FindViewById<TextView>(Resource.Id.title);
             _theme = theme;
             _theme.StyleChanged += OnThemeStyleChanged;
             OnThemeStyleChanged(_theme.Style);

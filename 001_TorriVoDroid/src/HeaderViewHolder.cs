@@ -15,7 +15,7 @@ namespace TorriVo.Droid
         public HeaderViewHolder(View itemView, Theme theme) : base(itemView)
         {
             _itemView = itemView;
-            Title = itemView.FindViewById<TextView>(2131231308);
+            Title = itemView.FindViewById<TextView>(Resource.Id.title);
             _theme = theme;
             // Subscribes to theme changes so colours follow light and dark switches; Dispose
             // unsubscribes.

@@ -15,7 +15,7 @@ using TorriVo.Core;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(typeof(RootViewModel), AddToBackStack = true, FragmentContentId = 2131231274)]
+    [MvxFragmentPresentation(typeof(RootViewModel), AddToBackStack = true, FragmentContentId = Resource.Id.root_content)]
     public class HistoryView : TableFragment<HistoryViewModel>
     {
         TextView _emptyLabel;

@@ -24,7 +24,7 @@ using Android.Graphics;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(typeof(RootViewModel), AddToBackStack = true, FragmentContentId = Resource.Id.contentFrame)]
+    [MvxFragmentPresentation(typeof(RootViewModel), AddToBackStack = true, FragmentContentId = Resource.Id.root_content)]
     public class OnboardingView : MvxFragment<OnboardingViewModel>, ViewTreeObserver.IOnGlobalLayoutListener
     {
         View _view;

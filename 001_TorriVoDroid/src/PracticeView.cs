@@ -31,7 +31,7 @@ namespace TorriVo.Droid
     /// </summary>
     [MvxFragmentPresentation(
         ActivityHostViewModelType = typeof(RootViewModel),
-        FragmentContentId = Resource.Id.main_content,
+        FragmentContentId = Resource.Id.root_content,
         AddToBackStack = true,
         IsCacheableFragment = false)]
     public class PracticeView : MvxFragment<PracticeViewModel>

@@ -21,8 +21,8 @@ namespace TorriVo.Droid
         public RadioButtonViewHolder(View itemView, Theme theme) : base(itemView)
         {
             _itemView = itemView;
-            _radioBtn = itemView.FindViewById<AppCompatRadioButton>(2131231150);
-            _text = itemView.FindViewById<TextView>(2131231291);
+            _radioBtn = itemView.FindViewById<AppCompatRadioButton>(Resource.Id.radioButton);
+            _text = itemView.FindViewById<TextView>(Resource.Id.text);
             _theme = theme;
         }
 

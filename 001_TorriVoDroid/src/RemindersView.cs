@@ -6,7 +6,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(ActivityHostViewModelType = typeof(RootViewModel), FragmentContentId = 2131231274, AddToBackStack = true, IsCacheableFragment = false)]
+    [MvxFragmentPresentation(ActivityHostViewModelType = typeof(RootViewModel), FragmentContentId = Resource.Id.root_content, AddToBackStack = true, IsCacheableFragment = false)]
     public class RemindersView : TableFragment<RemindersViewModel>
     {
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -18,7 +18,7 @@ namespace TorriVo.Droid
     /// </summary>
     [MvxFragmentPresentation(
         ActivityHostViewModelType = typeof(RootViewModel),
-        FragmentContentId = Resource.Id.main_content,
+        FragmentContentId = Resource.Id.root_content,
         AddToBackStack = true,
         IsCacheableFragment = false)]
     public class RhymesView : MvxFragment<RhymesViewModel>

@@ -7,7 +7,7 @@ using MvvmCross.ViewModels;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(ActivityHostViewModelType = typeof(RootViewModel), FragmentContentId = 2131231274, AddToBackStack = true, IsCacheableFragment = false)]
+    [MvxFragmentPresentation(ActivityHostViewModelType = typeof(RootViewModel), FragmentContentId = Resource.Id.root_content, AddToBackStack = true, IsCacheableFragment = false)]
     public class SettingsView : TableFragment<SettingsViewModel>
     {
         private IMvxInteraction<OkAlertPayload> _alertInteraction;

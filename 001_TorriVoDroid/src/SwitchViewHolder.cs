@@ -21,8 +21,8 @@ namespace TorriVo.Droid
         public SwitchViewHolder(View itemView, Theme theme) : base(itemView)
         {
             _itemView = itemView;
-            _text = itemView.FindViewById<TextView>(2131231291);
-            _switch = itemView.FindViewById<SwitchCompat>(2131231265);
+            _text = itemView.FindViewById<TextView>(Resource.Id.text);
+            _switch = itemView.FindViewById<SwitchCompat>(Resource.Id.switchView);
             _theme = theme;
         }
 

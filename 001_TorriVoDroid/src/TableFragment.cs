@@ -33,7 +33,7 @@ namespace TorriVo.Droid
             
             // Inflated without a parent and returned as the fragment's view.
             var view = this.BindingInflate(Resource.Layout.Table, null);
-            RecyclerView = view.FindViewById<RecyclerView>(Resource.Id.RecyclerView);
+            RecyclerView = view.FindViewById<RecyclerView>(Resource.Id.recyclerView);
             
             var bindingSet = this.CreateBindingSet<TableFragment<TViewModel>, TViewModel>();
             

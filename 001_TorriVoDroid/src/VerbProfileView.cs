@@ -24,7 +24,7 @@ namespace TorriVo.Droid
     /// </summary>
     [MvxFragmentPresentation(
         ActivityHostViewModelType = typeof(RootViewModel),
-        FragmentContentId = Resource.Id.content_frame,
+        FragmentContentId = Resource.Id.root_content,
         AddToBackStack = true,
         IsCacheableFragment = false)]
     public class VerbProfileView : MvxFragment<VerbProfileViewModel>

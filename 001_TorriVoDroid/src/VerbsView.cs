@@ -26,7 +26,7 @@ namespace TorriVo.Droid
     /// </summary>
     [MvxFragmentPresentation(
         ActivityHostViewModelType = typeof(RootViewModel),
-        FragmentContentId = Resource.Id.main_content,
+        FragmentContentId = Resource.Id.root_content,
         AddToBackStack = true, // needed because we want to present the HelpView as a detail view side by side with VerbsView
         IsCacheableFragment = false)] // force a recreation of the fragment when we come back to it from the back stack, otherwise are have a second toolbar above the first on returning to the verb list
     public class VerbsView : MvxFragment<VerbsViewModel>
@@ -252,7 +252,7 @@ namespace TorriVo.Droid
                 case Resource.Id.scopeDisabled:
                     ViewModel.SelectedScope = VerbsViewModel.Scope.DisabledOnly;
                     break;
-                case Resource.Id.search:
+                case Resource.Id.action_search:
                     break;
             }
             // Runs for every item, and true is returned for all of them, so nothing falls through

@@ -21,7 +21,7 @@ namespace TorriVo.Droid.Views.Help
     /// </summary>
     [MvxFragmentPresentation(
         ActivityHostViewModelType = typeof(RootViewModel),
-        FragmentContentId = Resource.Id.main_content,
+        FragmentContentId = Resource.Id.root_content,
         AddToBackStack = true,
         IsCacheableFragment = false)]
     public class HelpRatingView : MvxFragment<HelpRatingViewModel>
