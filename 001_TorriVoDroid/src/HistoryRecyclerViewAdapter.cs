@@ -200,24 +200,24 @@ namespace TorriVo.Droid
             }
 
             /// <summary>
-            /// Four stars each worth 2 points over a 0..7 scale, drawn from maxHealth = 8 - health.
-            /// Example: health 4 gives 4, so stars 1-2 full and 3-4 empty; health 5 gives 3, so
-            /// star 1 full, star 2 half. A health above 8 wraps the unsigned value to a large
-            /// number, filling every star.
+            /// Four stars of two halves each, filled with halfStars = 8 - health halves. Example:
+            /// health 4 gives 4, so stars 1-2 full and 3-4 empty; health 5 gives 3, so star 1
+            /// full, star 2 half. A health above 8 wraps the unsigned value to a large number,
+            /// filling every star.
             /// </summary>
             public void Setup(string verbForm, uint health)
             {
                 _text.Text = verbForm;
                 for (int i = 0; i < 4; i++)
                 {
-                    uint maxHealth = 7u - health + 1;
+                    uint halfStars = VerbFormHealth.kMax - health + 1;
 
                     var star = _stars[i];
-                    if (i * 2 >= maxHealth)
+                    if (i * 2 >= halfStars)
                     {
                         star.SetImageResource(Resource.Drawable.star_unlearned);
                     }
-                    else if (((i * 2) + 1) == maxHealth)
+                    else if (((i * 2) + 1) == halfStars)
                     {
                         star.SetImageResource(Resource.Drawable.star_half_learned);
                     }

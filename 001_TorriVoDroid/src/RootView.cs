@@ -113,14 +113,14 @@ namespace TorriVo.Droid
             if (ViewModel.State.IsProVersion)
             {
 
-                // The counter stops growing once past 2, so the review request below fires on
-                // exactly one launch, the one that brings it to 2.
-                if(ViewModel.State.ReviewLaunchCounter <= 2)
+                // The counter stops growing once past kReviewLaunchMax, so the review request below
+                // fires on exactly one launch, the one that brings it to kReviewLaunchMax.
+                if(ViewModel.State.ReviewLaunchCounter <= State.kReviewLaunchMax)
                 {
                     ViewModel.State.ReviewLaunchCounter++;
                 }
                 
-                if (ViewModel.State.ReviewLaunchCounter == 2)
+                if (ViewModel.State.ReviewLaunchCounter == State.kReviewLaunchMax)
                 {
                     // The four-second delay lets the screen settle; the continuation is scheduled
                     // on the UI context because the review prompt needs it.

@@ -253,9 +253,9 @@ namespace TorriVo.Core
             {
                 // An excluded form cannot rise again through practice; it returns only through
                 // RestoreExcludedVerbForm.
-                if (health.Value == 0)
+                if (health.Value == VerbFormHealth.kExcluded)
                     Dlog.Error("Trying to increase an exluded verb form's health");
-                else if (health.Value < 7)
+                else if (health.Value < VerbFormHealth.kMax)
                 {
                     health.Value++;
                     _savedData.InsertOrReplace(health);

@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
+using TorriVo.Core;
 using TorriVo.Core.ViewModels;
 using TorriVo.Droid.Bindings;
 using MvvmCross.Binding.BindingContext;
@@ -49,7 +50,7 @@ namespace TorriVo.Droid.Views.Help
             bindings.Bind(textView).For(v => v.BindTextColor()).To(vm => vm.Theme.Text).WithConversion(bgBind);
 
             // add rendering for stars (boxes)
-            for (var i = 0; i <= 7; i++)
+            for (var i = 0; i <= VerbFormHealth.kMax; i++)
             {
                 // make our container 
                 var itemHolder = LayoutInflater.From(this.Context).Inflate(Resource.Layout.rating_item, llOuter, false);
