@@ -126,10 +126,10 @@ namespace TorriVo.Droid
                 }
 
                 var scaled = Bitmap.CreateScaledBitmap(gradient.Bitmap, scaledWidth, scaledHeight, true);
-                var base64Drawable = new BitmapDrawable(Resources, scaled);
+                var tiledDrawable = new BitmapDrawable(Resources, scaled);
                 // Repeat tiling fills the band with copies of the scaled image.
-                base64Drawable.SetTileModeXY(Shader.TileMode.Repeat, Shader.TileMode.Repeat);
-                _coloredBackground.Background = base64Drawable;
+                tiledDrawable.SetTileModeXY(Shader.TileMode.Repeat, Shader.TileMode.Repeat);
+                _coloredBackground.Background = tiledDrawable;
             }
         }
     }

@@ -226,9 +226,9 @@ namespace TorriVo.Droid
                 _bottomNavigation.ItemTextColor = colorStates;
                 _bottomNavigation.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(ViewModel.Theme.Background.ToNativeColor());
 
-                if (_bottomNavigation.MenuView is ViewGroup vg0)
+                if (_bottomNavigation.MenuView is ViewGroup menuView)
                 {
-                    UpdateFonts(vg0);
+                    UpdateFonts(menuView);
                 }
             }
         }

@@ -58,17 +58,17 @@ namespace TorriVo.Droid
 
             // Exactly three tabs are built, so MoodTitles needs at least three entries and a tab's
             // position is cast straight to the Selection value.
-            var present = _tabs.NewTab();
-            present.SetText(ViewModel.MoodTitles[0]);
-            _tabs.AddTab(present);
+            var indicative = _tabs.NewTab();
+            indicative.SetText(ViewModel.MoodTitles[0]);
+            _tabs.AddTab(indicative);
 
-            var past = _tabs.NewTab();
-            past.SetText(ViewModel.MoodTitles[1]);
-            _tabs.AddTab(past);
+            var subjunctive = _tabs.NewTab();
+            subjunctive.SetText(ViewModel.MoodTitles[1]);
+            _tabs.AddTab(subjunctive);
 
-            var future = _tabs.NewTab();
-            future.SetText(ViewModel.MoodTitles[2]);
-            _tabs.AddTab(future);
+            var others = _tabs.NewTab();
+            others.SetText(ViewModel.MoodTitles[2]);
+            _tabs.AddTab(others);
 
             _recyclerView = root.FindViewById<RecyclerView>(Resource.Id.recyclerView);
 
@@ -206,8 +206,8 @@ namespace TorriVo.Droid
             _swipeController.ButtonPressed += OnExcludeButtonPressed;
             _recyclerView.AddItemDecoration(new SwipeController.ButtonDecoration(_swipeController));
 
-            var itemTouchhelper = new ItemTouchHelper(_swipeController);
-            itemTouchhelper.AttachToRecyclerView(_recyclerView);
+            var itemTouchHelper = new ItemTouchHelper(_swipeController);
+            itemTouchHelper.AttachToRecyclerView(_recyclerView);
         }
 
         private void OnExcludeButtonPressed(object sender, int position)

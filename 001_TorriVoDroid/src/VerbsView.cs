@@ -55,9 +55,9 @@ namespace TorriVo.Droid
             _recyclerView = rootView.FindViewById<RecyclerView>(Resource.Id.recyclerView);
 
             var bindings = this.CreateBindingSet<VerbsView, VerbsViewModel>();
-            var bgBind = new MvxNativeColorValueConverter();
+            var colorConverter = new MvxNativeColorValueConverter();
             bindings.Bind(rootView).For(v => v.BindBackgroundColor())
-                .To(vm => vm.Theme.FooterHeaderBackground).WithConversion(bgBind);
+                .To(vm => vm.Theme.FooterHeaderBackground).WithConversion(colorConverter);
             bindings.Apply();
 
             // Any view model property change refreshes the whole list. The handler is removed in

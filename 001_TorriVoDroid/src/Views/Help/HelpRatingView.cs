@@ -42,26 +42,26 @@ namespace TorriVo.Droid.Views.Help
             var textView = rootView.FindViewById<TextView>(Resource.Id.caption);
 
             var bindings = this.CreateBindingSet<HelpRatingView, HelpRatingViewModel>();
-            var bgBind = new MvxNativeColorValueConverter();
+            var colorConverter = new MvxNativeColorValueConverter();
             bindings.Bind(textView).To(vm => vm.Text);
 
-            var colorBind = new ColorStateListValueConverter();
-            bindings.Bind(rootView).For(v => v.BindBackgroundColor()).To(vm => vm.Theme.Background).WithConversion(bgBind);
-            bindings.Bind(textView).For(v => v.BindTextColor()).To(vm => vm.Theme.Text).WithConversion(bgBind);
+            var tintConverter = new ColorStateListValueConverter();
+            bindings.Bind(rootView).For(v => v.BindBackgroundColor()).To(vm => vm.Theme.Background).WithConversion(colorConverter);
+            bindings.Bind(textView).For(v => v.BindTextColor()).To(vm => vm.Theme.Text).WithConversion(colorConverter);
 
             // add rendering for stars (boxes)
             for (var i = 0; i <= VerbFormHealth.kMax; i++)
             {
                 // make our container 
-                var itemHolder = LayoutInflater.From(this.Context).Inflate(Resource.Layout.rating_item, llOuter, false);
+                var itemView = LayoutInflater.From(this.Context).Inflate(Resource.Layout.rating_item, llOuter, false);
                 // Eight rows (i = 0..7); ViewModel.Intervals must hold at least eight entries.
-                llOuter.AddView(itemHolder);
+                llOuter.AddView(itemView);
                 var imageViews = new List<ImageView>
                 {
-                    itemHolder.FindViewById<ImageView>(Resource.Id.img_1),
-                    itemHolder.FindViewById<ImageView>(Resource.Id.img_2),
-                    itemHolder.FindViewById<ImageView>(Resource.Id.img_3),
-                    itemHolder.FindViewById<ImageView>(Resource.Id.img_4),
+                    itemView.FindViewById<ImageView>(Resource.Id.img_1),
+                    itemView.FindViewById<ImageView>(Resource.Id.img_2),
+                    itemView.FindViewById<ImageView>(Resource.Id.img_3),
+                    itemView.FindViewById<ImageView>(Resource.Id.img_4),
                 };
                 // fill it with image views
                 for (var j = 0; j < imageViews.Count; j++)
@@ -85,13 +85,13 @@ namespace TorriVo.Droid.Views.Help
                     }
 
                     // Tinted from the theme so the boxes recolor when the theme changes.
-                    bindings.Bind(imageView).For(v => v.ImageTintList).To(vm => vm.Theme.SecondaryText).WithConversion(colorBind);
+                    bindings.Bind(imageView).For(v => v.ImageTintList).To(vm => vm.Theme.SecondaryText).WithConversion(tintConverter);
                 }
 
-                var caption = itemHolder.FindViewById<TextView>(Resource.Id.caption);
+                var caption = itemView.FindViewById<TextView>(Resource.Id.caption);
                 caption.Text = $" — {ViewModel.Intervals[i]}";
 
-                bindings.Bind(caption).For(v => v.BindTextColor()).To(vm => vm.Theme.Text).WithConversion(bgBind);
+                bindings.Bind(caption).For(v => v.BindTextColor()).To(vm => vm.Theme.Text).WithConversion(colorConverter);
             }
 
             // Applied only after the loop so the bindings added for every row take effect.
