@@ -93,12 +93,12 @@ namespace TorriVo.Droid
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             var indexPath = GetIndexPathWithPosition(position);
-            int itemType = GetItemViewType(position);
+            var itemType = (ItemType)GetItemViewType(position);
             // Null for header and footer rows, since GetItem only resolves non-negative item
             // indexes.
             var item = GetItem(indexPath);
 
-            switch ((ItemType)itemType)
+            switch (itemType)
             {
                 case ItemType.Header:
                     if (holder is HeaderViewHolder headerHolder)

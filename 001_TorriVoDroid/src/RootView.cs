@@ -248,8 +248,7 @@ namespace TorriVo.Droid
                 }
                 else if (child is Android.Widget.TextView tv)
                 {
-                    var font = FontCache.Bold;
-                    tv.SetTypeface(font, TypefaceStyle.Normal);
+                    tv.SetTypeface(FontCache.Bold, TypefaceStyle.Normal);
                 }
             }
         }

@@ -198,7 +198,7 @@ namespace TorriVo.Droid
             {
                 ItemView.SetBackgroundColor(_viewModel.BackgroundColor.ToNativeColor());
                 Pronoun.SetTextColor(_theme.SecondaryText.ToNativeColor());
-                Conjugation.SetTextColor((_viewModel.VerbColor).ToNativeColor());
+                Conjugation.SetTextColor(_viewModel.VerbColor.ToNativeColor());
 
                 // Excluded verbs are struck through; the flag is cleared otherwise, because
                 // recycled views keep old paint flags.

@@ -36,10 +36,9 @@ namespace TorriVo.Droid
         private SwipeController _swipeController;
 
         /// <summary>
-        /// Assumes the host activity is RootView, an AppCompatActivity; any other host makes this
-        /// cast throw.
+        /// Assumes the host activity is RootView; any other host makes this cast throw.
         /// </summary>
-        private ActionBar ActionBar => ((AppCompatActivity)(RootView)Activity).SupportActionBar;
+        private ActionBar ActionBar => ((RootView)Activity).SupportActionBar;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {

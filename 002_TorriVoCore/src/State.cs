@@ -967,14 +967,12 @@ namespace TorriVo.Core
         
         public static DateTime UtcDateTimeFromUtcTimestamp(long timestamp)
         {
-            DateTimeOffset dateTimeOffset = DateTimeOffset.FromUnixTimeSeconds(timestamp);
-            return dateTimeOffset.UtcDateTime;
+            return DateTimeOffset.FromUnixTimeSeconds(timestamp).UtcDateTime;
         }
 
         public static DateTime LocalDateTimeFromUtcTimestamp(long timestamp)
         {
-            DateTimeOffset dateTimeOffset = DateTimeOffset.FromUnixTimeSeconds(timestamp);
-            return dateTimeOffset.LocalDateTime;
+            return DateTimeOffset.FromUnixTimeSeconds(timestamp).LocalDateTime;
         }
 
         public static long LocalDayStartTimestamp()
