@@ -4,8 +4,8 @@ using TorriVo.Core.ViewModels;
 namespace TorriVo.Droid
 {
     /// <summary>
-    /// Each section shows its items plus two extra rows, which appear to be the header and footer;
-    /// negative item indexes map to no item.
+    /// Each section shows its items plus two extra rows, the header and the footer; negative item
+    /// indexes map to no item.
     /// </summary>
     public class AnswersRecyclerViewAdapter : ConfigurationRecyclerViewAdapter
     {

@@ -25,7 +25,6 @@ namespace TorriVo.Droid
         public static AspectType Aspect(this Microsoft.Maui.Devices.DisplayInfo displayInfo)
         {
             var width = Math.Min(displayInfo.Height, displayInfo.Width);
-            // A zero short side would divide by zero; the shown code does not guard it.
             var aspect = Math.Max(displayInfo.Height, displayInfo.Width) / width;
             if (aspect < 1.9)
             {

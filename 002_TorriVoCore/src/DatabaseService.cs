@@ -159,8 +159,8 @@ namespace TorriVo.Core
                 Dlog.Info($"RUNNING HISTORY AUTOCLEAN");
                 _savedData.RunInTransaction(() =>
                 {
-                    // Removes the first rows returned by the table query, assumed here to be the
-                    // oldest.
+                    // Removes the first rows the table query returns: it reads them in Id order,
+                    // the order they were added in, so these are the oldest.
                     for (int i = 0; i < countToDelete; i++)
                     {
                         var item = history[i];

@@ -6,8 +6,8 @@ using Xunit;
 namespace TorriVo.Tests
 {
     /// <summary>
-    /// Each job started as the phone starts the app, over a fresh HOME, and driven by the phone's
-    /// own input lines.
+    /// Each screen and action started as the phone starts the app, over a fresh HOME, and driven
+    /// by the phone's own input lines.
     /// </summary>
     public class DeviceTests
     {
