@@ -133,7 +133,7 @@ namespace TorriVo.Droid
         private void UpdateStyle()
         {
             _tabs.SetBackgroundColor(ViewModel.Theme.Background.ToNativeColor());
-            _tabs.SetSelectedTabIndicatorColor((int)ViewModel.Theme.Active.ToNativeColor());
+            _tabs.SetSelectedTabIndicatorColor(ViewModel.Theme.Active.ToNativeColor());
             _tabs.SetTabTextColors(
                 ViewModel.Theme.TableText.ToNativeColor(),
                 ViewModel.Theme.Active.ToNativeColor());

@@ -299,7 +299,7 @@ namespace TorriVo.Core
         
         public long LastLaunch
         {
-            get => Preferences.Get(nameof(LastLaunch), defaultValue: (long)0);
+            get => Preferences.Get(nameof(LastLaunch), defaultValue: 0L);
             set => Preferences.Set(nameof(LastLaunch), value);
         }
         
